@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Purchaser;
+using UnityEngine;
+
+namespace Assets.Code.Currency
+{
+    /// <summary>
+    /// Scene references for the coin purchase dialog.
+    /// </summary>
+    public class BuyCoinsDialogBinding : MonoBehaviour
+    {
+        public UIClickForwarder closeButton;
+        public List<BuyCoinsButton> buyCoinsButtons;
+    }
+}

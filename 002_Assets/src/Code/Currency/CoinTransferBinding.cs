@@ -1,0 +1,17 @@
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Purchaser;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Code.Currency
+{
+    /// <summary>
+    /// Scene references for the coin transfer animation.
+    /// </summary>
+    public class CoinTransferBinding : MonoBehaviour
+    {
+        public Text amount;
+        public RectTransform spinningShine;
+        public GameObject coinPrefab;
+    }
+}
