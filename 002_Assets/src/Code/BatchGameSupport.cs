@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using com.beltelor.TLPGame;
-using com.beltelor.TLPGame.Analytics;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELGame;
+using com.beltelor.LORVARELGame.Analytics;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using Object = System.Object;
 
@@ -22,7 +22,7 @@ namespace Assets.Code {
 
     public Option<BatchCfg> createBatchCfg(
       ImmutableArray<Models.WorldModel> wModels, IRxRef<bool> batchUnlockedAll, 
-      TLPAnalytics analytics, Screens.Factories.DialogFactory dialogFactory
+      LORVARELAnalytics analytics, Screens.Factories.DialogFactory dialogFactory
     ) {
       var batchAndroidKey = GeneratedBuildInfo.batchAndroidKey;
       var batchIOSKey = GeneratedBuildInfo.batchIOSKey;

@@ -1,5 +1,5 @@
 using System.Linq;
-using com.beltelor.TLPLib.Extensions;
+using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -44,9 +44,8 @@ namespace Assets.Code {
           Vector3.zero
         );
         foreach (var sprite in sprites) {
-          // Height also uses the x scale, so a sprite scaled unevenly gets bounds that are off.
           var w = sprite.sprite.rect.width / sprite.sprite.pixelsPerUnit * sprite.transform.lossyScale.x;
-          var h = sprite.sprite.rect.height / sprite.sprite.pixelsPerUnit * sprite.transform.lossyScale.x;
+          var h = sprite.sprite.rect.height / sprite.sprite.pixelsPerUnit * sprite.transform.lossyScale.y;
           var bounds = new Bounds(sprite.transform.position, new Vector3(
             w, h
           ));

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
-using com.tinylabproductions.TLPLib.Configuration;
-using com.tinylabproductions.TLPLib.Data;
-using static com.tinylabproductions.TLPLib.Extensions.AnyExts;
+using com.beltelor.LORVARELLib.Configuration;
+using com.beltelor.LORVARELLib.Data;
+using static com.beltelor.LORVARELLib.Extensions.AnyExts;
 
 namespace Assets.Code.Configuration
 {

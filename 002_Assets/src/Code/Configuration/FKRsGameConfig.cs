@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
-using com.tinylabproductions.TLPLib.Configuration;
-using static com.tinylabproductions.TLPLib.Extensions.AnyExts;
+using com.beltelor.LORVARELLib.Configuration;
+using static com.beltelor.LORVARELLib.Extensions.AnyExts;
 
 namespace Assets.Code.Configuration
 {

@@ -1,4 +1,4 @@
-using com.tinylabproductions.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Reactive;
 using DG.Tweening;
 using UnityEngine;
 
@@ -11,14 +11,14 @@ namespace Assets.Code.Currency
         [SerializeField] private GameObject colorBox, grayBox;
         
         /// <summary>
-        /// Shows the colorful shaking box with glitter when coins exceed the price, else the gray
-        /// still box; equal to the price counts as not enough.
+        /// Shows the colorful shaking box with glitter when coins reach the price, else the gray
+        /// still box.
         /// </summary>
         public BuyBoxButton init(IRxVal<int> coins, int lotteryBoxPrice)
         {
             coins.subscribe(amount =>
             {
-                var enoughCoins = amount > lotteryBoxPrice;
+                var enoughCoins = amount >= lotteryBoxPrice;
                 glitter.gameObject.SetActive(enoughCoins);
                 colorBox.SetActive(enoughCoins);
                 grayBox.SetActive(!enoughCoins);

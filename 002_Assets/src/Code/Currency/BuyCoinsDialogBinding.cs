@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Purchaser;
+using com.beltelor.LORVARELLib.Components;
 using UnityEngine;
 
 namespace Assets.Code.Currency

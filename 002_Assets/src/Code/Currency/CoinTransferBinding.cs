@@ -1,5 +1,4 @@
-using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Purchaser;
+using com.beltelor.LORVARELLib.Components;
 using UnityEngine;
 using UnityEngine.UI;
 

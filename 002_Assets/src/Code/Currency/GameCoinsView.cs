@@ -1,17 +1,15 @@
 using Assets.Code.Utils;
-using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Components.Interfaces;
-using com.tinylabproductions.TLPLib.Concurrent;
-using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive;
-using com.tinylabproductions.TLPLib.UI;
-using TypeSafe.Exceptions;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
-using static com.tinylabproductions.TLPLib.Extensions.GameObjectExts;
-using static com.tinylabproductions.TLPLib.binding.Unity;
+using static com.beltelor.LORVARELLib.Extensions.GameObjectExts;
+using static com.beltelor.LORVARELLib.binding.Unity;
 using static UnityEngine.Mathf;
 
 namespace Assets.Code.Currency

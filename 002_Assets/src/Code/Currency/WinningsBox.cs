@@ -1,5 +1,5 @@
 using Assets.Code.Utils;
-using com.tinylabproductions.TLPLib.Components;
+using com.beltelor.LORVARELLib.Components;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

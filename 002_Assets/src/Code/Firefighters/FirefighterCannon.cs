@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
-using com.tinylabproductions.TLPLib.Components.Interfaces;
-using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
+using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
 using UnityEngine;
 
 namespace Assets.Code.Firefighters

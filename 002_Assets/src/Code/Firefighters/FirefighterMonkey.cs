@@ -1,5 +1,5 @@
 using Assets.Code.Sounds;
-using com.tinylabproductions.TLPLib.Extensions;
+using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
 
 namespace Assets.Code.Firefighters

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Configuration;
-using Assets.Code.Controls;
 using Assets.Code.Currency;
 using Assets.Code.GameType;
 using Assets.Code.Models;
@@ -20,15 +19,12 @@ using com.beltelor.LORVARELGame.Configuration;
 using com.beltelor.LORVARELGame.Init;
 using com.beltelor.LORVARELGame.Native;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data.animation;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Unity;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Concurrent.unity;
 using static com.beltelor.LORVARELLib.Extensions.UIExts;
 using static com.beltelor.LORVARELLib.Functional.F;
 

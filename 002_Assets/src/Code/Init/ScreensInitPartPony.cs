@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Assets.Code.Configuration;
-using Assets.Code.Controls;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens;
@@ -15,7 +14,6 @@ using com.beltelor.LORVARELGame.Native;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using static com.beltelor.LORVARELLib.Extensions.UIExts;

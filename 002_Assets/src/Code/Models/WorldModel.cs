@@ -150,10 +150,10 @@ namespace Assets.Code.Models {
       var newGame = data.won && levelNumber.value > levelsCompleted.value;
 
       analytics.report(new AE_LevelFinished(
-        label: getLevelLabel(levelNumber),
+        levelLabel: getLevelLabel(levelNumber),
         won: data.won,
-        fps: data.averageFPS,
-        triesAtLevel: newGame ? timesPlayed[levelNumber.value - 1].value.some() : Option<int>.None
+        averageFps: data.averageFPS,
+        triesUntilFirstCompletion: newGame ? timesPlayed[levelNumber.value - 1].value.some() : Option<int>.None
       ));
 
       var ret = none<AdvancedLevelResult>();

@@ -1,26 +1,24 @@
 using System.Collections.Generic;
 using Assets.Code.Advanced;
-using Assets.Code.Extensions;
 using UnityEngine;
 using System;
 using System.Collections;
 using Assets.Code.GamePlugins;
 using Assets.Code.Models;
-using Assets.Code.Observable;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
-using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.Utilities;
+using com.beltelor.LORVARELLib.Android;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.LORVARELLib.Utilities;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -404,7 +402,7 @@ namespace Assets.Code.Screens {
 
       camera.transform.position = start.transform.position.with3(z: F.some(world.initialCameraZoom));
 
-      car.finishTrigger.subscribe(_ => finish());
+      car.finishTrigger.subscribe(_ => this.finish());
 
       car.carTrigger.subscribe(carTrigger => {
         var colObj = carTrigger.gameObject;
@@ -631,9 +629,9 @@ namespace Assets.Code.Screens {
         // Collisions are throttled per sound asset. A soft hit (below 8) plays only when no copy
         // of that sound is active. A hard hit plays while fewer than 4 copies are active, or fewer
         // than maxSimultaneousSounds when customDelay is set.
-        var play = (relVelocity < 8f && activeSounds < 1) || activeSounds < 4;
+        var play = relVelocity < 8f ? activeSounds < 1 : activeSounds < 4;
         if (sound.customDelay) {
-          play = (relVelocity < 8f && activeSounds < 1) || activeSounds < sound.maxSimultaneousSounds;
+          play = relVelocity < 8f ? activeSounds < 1 : activeSounds < sound.maxSimultaneousSounds;
         }
 
         if (play) {

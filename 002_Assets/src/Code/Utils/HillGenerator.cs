@@ -25,8 +25,8 @@ namespace Assets.Code.Utils {
         var terrain = GetComponent<Ferr2DT_PathTerrain>();
         var path = terrain.Path;
         var list = new List<Vector2>();
-        for (int i = 0; i < steps; i++) {
-          // Samples x from 0 up to, but not including, size, in steps of size/steps.
+        for (int i = 0; i <= steps; i++) {
+          // Samples x from 0 up to size, in steps of size/steps.
           var x = size / steps * i;
           list.Add(new Vector2(x * scale.x, (float)hillFunction(x) * scale.y));
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data.animation;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Logger;
 using UnityEngine;

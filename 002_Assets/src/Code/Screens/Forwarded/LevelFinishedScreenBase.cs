@@ -4,13 +4,12 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.ScreenElements;
 using Assets.Code.Utils;
 using DG.Tweening;
-using TypeSafe;
 using UnityEngine;
 using UnityEngine.Serialization;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 
 
 namespace Assets.Code.Screens.Forwarded {
@@ -50,13 +49,13 @@ namespace Assets.Code.Screens.Forwarded {
         [SerializeField] GameObject lostGO;
 
         protected Subject<Unit> _showInterstitial = new Subject<Unit>();
-        public com.beltelor.TLPLib.Reactive.IObservable<Unit> showInterstitial => _showInterstitial;
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Unit> showInterstitial => _showInterstitial;
         /// <summary>
         /// The subscriber completes the pushed promise: None when no ad can be shown, otherwise a
         /// future of whether the ad was watched to the end.
         /// </summary>
         protected Subject<Promise<Option<Future<bool>>>> _showIncentivized = new Subject<Promise<Option<Future<bool>>>>();
-        public com.beltelor.TLPLib.Reactive.IObservable<Promise<Option<Future<bool>>>> showIncentivized => _showIncentivized;
+        public com.beltelor.LORVARELLib.Reactive.IObservable<Promise<Option<Future<bool>>>> showIncentivized => _showIncentivized;
         protected abstract ScreenEvent onHomeClicked { get; }
 
         protected override void init() {

@@ -4,15 +4,14 @@ using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Events;
 using Assets.Vendor.TLPLib.Extensions;
 using UnityEngine;
-using Values;
 
 // kind of dirty hack
 using GameCoinsView = Assets.Code.Currency.GameCoinsView;
 
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
 
 namespace Assets.Code.Screens.Forwarded {
     // normal FKR -> no coins

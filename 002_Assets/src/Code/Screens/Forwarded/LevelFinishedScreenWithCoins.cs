@@ -9,20 +9,18 @@ using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Events;
 using Assets.Code.Utils;
 using Assets.Vendor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Extensions;
-using TypeSafe;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
-using Values;
 
 // kind of dirty hack
 using GameCoinsView = Assets.Code.Currency.GameCoinsView;
 
 using DG.Tweening;
 
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 
 namespace Assets.Code.Screens.Forwarded {
     // new on/off coin screen
@@ -44,6 +42,7 @@ namespace Assets.Code.Screens.Forwarded {
         /// Built lazily in startTransfer and reused on later levels.
         /// </summary>
         private Option<CoinTransferAnimation> coinTransferAnimation;
+        private Option<Vector3> carButtonScale;
         private int currencyTarget;
         private GameCoinsModel gameCoins;
         private GameCoinsView gameCoinsView;
@@ -295,9 +294,8 @@ namespace Assets.Code.Screens.Forwarded {
                 winnings.voidFold(delegate (CarWinnings car) {
                     winningsBox.carButton.setModel(car.car);
                     var t = winningsBox.carButton.transform;
-                    // The scale is multiplied, not set, so it grows on every winning refresh that
-                    // gives a car.
-                    t.localScale *= 1.9f;
+                    carButtonScale = carButtonScale || t.localScale.some();
+                    t.localScale = carButtonScale.get * 1.9f;
 
                     // The old click subscription is dropped so an earlier car cannot also be
                     // unlocked.

@@ -1,4 +1,3 @@
-using TypeSafe;
 using UnityEngine;
 using AdvancedInspector;
 
@@ -6,10 +5,10 @@ using AdvancedInspector;
 using Assets.Code.Screens.Events;
 using Assets.Code.Utils;
 using Assets.Code.Screens.ScreenElements;
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 using Assets.Code.Models;
 
 namespace Assets.Code.Screens.Forwarded {

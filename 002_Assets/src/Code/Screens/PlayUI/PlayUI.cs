@@ -1,11 +1,10 @@
-using com.tinylabproductions.TLPLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine.UI;
 using Assets.Code.Sounds;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Functional;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Functional;
 using Assets.Code.Configuration;
-using ObjectPrototypeIntegration;
 
 namespace Assets.Code.Screens.PlayUI {
   public class PlayUI : MonoBehaviour {

@@ -1,6 +1,6 @@
-using com.tinylabproductions.TLPLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Extensions;
+using com.beltelor.LORVARELLib.Extensions;
 
 namespace Assets.Code.Screens.PlayUI {
   public class RCTurboParticles : MonoBehaviour, IMB_Awake {

@@ -1,9 +1,9 @@
 using Assets.Code.Health;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Concurrent;
-using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.PlayUI {
@@ -15,6 +15,17 @@ namespace Assets.Code.Screens.PlayUI {
 
     Option<float> fireCooldown = F.none<float>();
     float currentCooldown;
+
+    public void init(BaseCar car) {
+      var binding = car.GetComponentInChildren<CarProjectileBinding>();
+      fireCooldown = F.some(binding.cooldown);
+      fireClick.onClick.subscribe(delegate {
+        if (currentCooldown <= 0) {
+          currentCooldown = binding.cooldown;
+          fireCannon(binding, car);
+        }
+      });
+    }
 
     public void Update() {
       // Nothing is drawn until fireCooldown holds a value.
@@ -37,7 +48,7 @@ namespace Assets.Code.Screens.PlayUI {
       ASync.WithDelay(binding.projectileDecayTimer, () => {
         if(projectile) {
           WaterSplash.smoke(projectile.transform.position);
-          Destroy(projectile);
+          Destroy(projectile.gameObject);
         }
       });
 

@@ -1,11 +1,11 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.LORVARELLib.Components.Interfaces;
 using System.Collections.Generic;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 
 namespace game_general.Utils.Behaviours {
     /// <summary>
@@ -23,7 +23,7 @@ namespace game_general.Utils.Behaviours {
         Color backgroundColor;
         Subject<int> _click = new Subject<int>();
 
-        public com.beltelor.TLPLib.Reactive.IObservable<int> click { get { return _click; } }
+        public com.beltelor.LORVARELLib.Reactive.IObservable<int> click { get { return _click; } }
 
         public float activeActions {
             get { return _activeActions; }

@@ -1,10 +1,8 @@
-using com.beltelor.TLPLib.Attributes;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Reactive;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
-using EventType = com.beltelor.TLPLib.Logger.EventType;
 
 namespace Assets.Vendor.TLPLib.Components.Forwarders {
     /// <summary>

@@ -1,0 +1,9 @@
+using com.beltelor.LORVARELGame;
+
+namespace Assets.Code.GameType {
+  public class DataForGameTypeAdvanced : DataForGameType {
+    public IAPItem refillFuel;
+    // A won level gives one fuel back.
+    public bool rewardFuelOnWin;
+  }
+}

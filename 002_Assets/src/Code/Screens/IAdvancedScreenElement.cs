@@ -1,0 +1,7 @@
+using Assets.Code.Models;
+
+namespace Assets.Code.Screens {
+  public interface IAdvancedScreenElement {
+    void initAdvanced(AdvancedGameModel model);
+  }
+}

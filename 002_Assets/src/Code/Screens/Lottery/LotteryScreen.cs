@@ -1,0 +1,60 @@
+using System.Linq;
+using Assets.Code.Configuration;
+using Assets.Code.Currency;
+using Assets.Code.Models;
+using Assets.Code.Screens.Events;
+using com.beltelor.LORVARELLib.Extensions;
+using UnityEngine;
+
+namespace Assets.Code.Screens.Lottery {
+  /// <summary>
+  /// Prize boxes: play charges the box price and shows them closed. The first box opened is paid
+  /// for; each further one costs the additional car price. An opened box shows a locked car, now
+  /// unlocked for good; tapping that car leaves the screen.
+  /// </summary>
+  public class LotteryScreen : Screen {
+    public LotteryBoxBinding[] boxes;
+    GameCoinsModel gameCoins;
+    CoinsSettings.Lottery settings;
+
+    public void init(GameCoinsModel gameCoins, GameCoinsView gameCoinsView, CoinsSettings.Lottery settings) {
+      this.gameCoins = gameCoins;
+      this.settings = settings;
+      foreach (var b in boxes) {
+        b.box.uiClick().subscribe(_ => open(b));
+        b.carButton.gameObject.uiClick().subscribe(_ => eventStream.push(ScreenEventBackClicked.instance));
+      }
+    }
+
+    public void play() {
+      gameCoins.coins -= settings.boxPrice;
+      foreach (var b in boxes) {
+        b.opened = false;
+        b.box.SetActive(true);
+        b.carButton.gameObject.SetActive(false);
+        b.boxDoTween.DORestart();
+        b.boxShake.DORestart();
+      }
+    }
+
+    void open(LotteryBoxBinding b) {
+      if (b.opened) return;
+      if (boxes.Any(o => o.opened)) {
+        if (gameCoins.coins < settings.additionalCarPrice) {
+          eventStream.push(ScreenEventNeedMoreCoins.instance);
+          return;
+        }
+        gameCoins.coins -= settings.additionalCarPrice;
+      }
+      b.opened = true;
+      b.boxShake.DOPause();
+      b.box.SetActive(false);
+      var locked = world.carsSkinModels.Where(c => !c.isUnlocked.value).ToArray();
+      if (locked.Length == 0) return;
+      var car = locked[Random.Range(0, locked.Length)];
+      car.unlockPermanently();
+      b.carButton.setCar(car.prefab);
+      b.carButton.gameObject.SetActive(true);
+    }
+  }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+namespace Assets.Code.Screens {
+  public class RateUs : MonoBehaviour {}
+}

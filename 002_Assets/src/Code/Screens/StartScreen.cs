@@ -1,0 +1,7 @@
+using com.beltelor.LORVARELLib.Components;
+
+namespace Assets.Code.Screens {
+  public class StartScreen : Screen {
+    public UIClickForwarder play;
+  }
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Screens.Unlock {
+  public class CarUnlockScreen : Screen {}
+}

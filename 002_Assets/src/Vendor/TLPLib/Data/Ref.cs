@@ -1,0 +1,5 @@
+namespace com.beltelor.LORVARELLib.Data {
+  public interface Ref<A> {
+    A value { get; set; }
+  }
+}

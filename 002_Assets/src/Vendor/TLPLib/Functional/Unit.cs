@@ -1,0 +1,3 @@
+namespace com.beltelor.LORVARELLib.Functional {
+  public struct Unit {}
+}
