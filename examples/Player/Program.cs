@@ -62,15 +62,14 @@ namespace Player {
 
     public static string path(Transform t) => t.parent == null ? t.name : path(t.parent) + "/" + t.name;
 
+    // The active screens, then the shared UI beside them (back, settings, coins, open dialogs ...).
     static void screen() {
       foreach (var s in UnityEngine.Object.FindObjectsOfType<Assets.Code.Screen>().Where(s => s.gameObject.activeInHierarchy)) {
         Console.WriteLine($"screen: {s.name}");
         list(s.transform);
       }
-      foreach (var d in UnityEngine.Object.FindObjectsOfType<Assets.Code.Screens.Dialog.ModalDialog>().Where(d => d.gameObject.activeInHierarchy)) {
-        Console.WriteLine("dialog:");
-        list(d.transform);
-      }
+      foreach (Transform t in Scenes.loader.screens.transform)
+        if (t.gameObject.activeInHierarchy && t.GetComponent<Assets.Code.Screen>() == null) list(t);
     }
 
     static void list(Transform root) {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's maths: vectors, Quaternion, Color/Color32, Rect, Bounds, Mathf, Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
   public struct Vector2 {

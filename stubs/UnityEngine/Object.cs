@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Object: names, instance ids, fake null, Instantiate (tree clone), Destroy, Find.
+// Stand-in for the Unity engine's Object: names, instance ids, fake null, Instantiate (tree clone), Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,11 +25,9 @@ namespace UnityEngine {
     public override int GetHashCode() => id;
     public override string ToString() => $"{name} ({GetType().FullName})";
 
-    public static T Instantiate<T>(T original) where T : Object => (T)clone(original, null, false, null, null);
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object =>
-      (T)clone(original, parent, worldPositionStays, null, null);
+    public static T Instantiate<T>(T original) where T : Object => (T)clone(original, null, null);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-      (T)clone(original, null, false, position, rotation);
+      (T)clone(original, position, rotation);
 
     public static void Destroy(Object obj) { if (alive(obj)) Engine.destroyQueue.Add(obj); }
     public static void DontDestroyOnLoad(Object target) => GameObject.of(target).transform.root.gameObject.keep = true;
@@ -38,7 +36,7 @@ namespace UnityEngine {
 
     // Unity's copy: the tree's objects and components, with their serialized fields (for the engine's own types every
     // field not [NonSerialized]); references into the copied tree point at the copies. Awake/OnEnable run on the copy.
-    static Object clone(Object original, Transform parent, bool stays, Vector3? position, Quaternion? rotation) {
+    static Object clone(Object original, Vector3? position, Quaternion? rotation) {
       var src = original as GameObject ?? (original as Component)?.gameObject;
       if (src == null) {
         var c = (Object)original.MemberwiseClone();
@@ -50,9 +48,8 @@ namespace UnityEngine {
       foreach (var kv in map) if (kv.Key is Component) copyFields(kv.Key, kv.Value, map, 0);
       root.name = src.name + "(Clone)";
       var t = root.transform;
-      if (parent != null) t.link(parent);
-      if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-      else if (parent == null || stays) { t.position = src.transform.position; t.rotation = src.transform.rotation; }
+      t.position = position ?? src.transform.position;
+      t.rotation = rotation ?? src.transform.rotation;
       foreach (var ct in t.GetComponentsInChildren<Transform>()) ct.gameObject.activated(true);
       return map[original];
     }

@@ -116,7 +116,7 @@ namespace UnityEngine {
       var targets = new List<GameObject> { c.gameObject };
       var body = c.attachedRigidbody;
       if (body && body.gameObject != c.gameObject) targets.Add(body.gameObject);
-      foreach (var g in targets) foreach (var m in g.GetComponents<MonoBehaviour>()) if (m.enabled && m.awoken) Engine.send(m, message, arg);
+      foreach (var g in targets) foreach (var m in g.GetComponents<MonoBehaviour>()) if (m.awoken) Engine.send(m, message, arg);
     }
   }
 }

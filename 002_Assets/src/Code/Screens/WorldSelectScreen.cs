@@ -1,0 +1,3 @@
+namespace Assets.Code.Screens {
+  public class WorldSelectScreen : Screen {}
+}
