@@ -13,6 +13,8 @@ namespace Player {
       var type = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "fkr";
       var prefs = Array.IndexOf(args, "--prefs");
       if (prefs >= 0) PlayerPrefs.useFile(args[prefs + 1]);
+      var config = Array.IndexOf(args, "--config");
+      if (config >= 0) GeneratedBuildInfo.customTestGameConfig = Path.GetFullPath(Path.ChangeExtension(args[config + 1], null));
       Scenes.start(type);
       string line;
       while ((line = Console.ReadLine()) != null) {
@@ -31,7 +33,7 @@ namespace Player {
       var cmd = i < 0 ? line : line.Substring(0, i);
       var arg = i < 0 ? "" : line.Substring(i + 1).Trim();
       switch (cmd) {
-        case "tap": pointer(arg, h => (h as IPointerClickHandler)?.OnPointerClick(new PointerEventData(null))); break;
+        case "tap": pointer(arg, h => (h as IPointerClickHandler)?.OnPointerClick(new PointerEventData(null)), true); break;
         case "down": pointer(arg, h => (h as IPointerDownHandler)?.OnPointerDown(new PointerEventData(null))); break;
         case "up": pointer(arg, h => (h as IPointerUpHandler)?.OnPointerUp(new PointerEventData(null))); break;
         case "key": Input.press(key(arg)); Engine.frame(); break;
@@ -53,10 +55,12 @@ namespace Player {
       return g;
     }
 
-    static void pointer(string path, Action<IEventSystemHandler> send) {
+    static void pointer(string path, Action<IEventSystemHandler> send, bool tap = false) {
       var g = find(path);
       if (g == null) return;
       foreach (var h in g.GetComponents<IEventSystemHandler>()) send(h);
+      // A tap on a collider that no UI handler takes is the engine's mouse down on it.
+      if (tap && g.GetComponent<Collider2D>() != null && g.GetComponent<IEventSystemHandler>() == null) g.SendMessage("OnMouseDown");
       Engine.frame();
     }
 
@@ -86,8 +90,12 @@ namespace Player {
       if (g == null) return;
       var t = g.transform;
       Console.WriteLine($"{path(t)}: active {g.activeSelf}, position {t.position}, scale {t.localScale}");
-      foreach (var text in g.GetComponents<Text>()) Console.WriteLine($"  text \"{text.text}\"");
+      foreach (var text in g.GetComponents<Text>()) Console.WriteLine($"  text \"{text.text}\", colour {text.color}");
       foreach (var image in g.GetComponents<Image>()) Console.WriteLine($"  image fill {image.fillAmount}, colour {image.color}");
+      if (t.eulerAngles.z != 0) Console.WriteLine($"  rotation {t.eulerAngles.z:0}");
+      foreach (var bar in g.GetComponents<game_general.Utils.Behaviours.BlockBar>()) Console.WriteLine($"  blocks {string.Join(" ", bar.GetComponentsInChildren<game_general.Utils.Behaviours.BlockBarElement>().Select(e => e.bar.color.a < 1 ? 0 : e.bar.fillAmount))}");
+      foreach (var car in g.GetComponents<Assets.Code.BaseCar>()) Console.WriteLine($"  car max speed {car.maxSpeed}, velocity {car.body.velocity}");
+      foreach (var ps in g.GetComponents<ParticleSystem>()) Console.WriteLine($"  particles {(ps.emission.enabled ? "on" : "off")}, rate {ps.emission.rate.constantMax}");
     }
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Batch SDK (promo codes, push): codes answer invalid and restores fail, unless a test gives an offer.
+// Stand-in for the Batch SDK (promo codes, push): codes answer invalid and restores fail, unless a test gives an offer or a failure.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,7 @@ namespace Batch {
 
   public class UnlockModule {
     static readonly Dictionary<string, Offer> offers = new Dictionary<string, Offer>();
+    static readonly Dictionary<string, (FailReason, CodeErrorInfoType)> failures = new Dictionary<string, (FailReason, CodeErrorInfoType)>();
     readonly List<Offer> redeemed = new List<Offer>();
 
     public event Action<Offer> RedeemAutomaticOffer;
@@ -29,11 +30,13 @@ namespace Batch {
 
     // Tests only: the service holds no code of its own.
     public static void giveOffer(string code, Offer offer) { offers[code] = offer; }
+    public static void giveFailure(string code, FailReason reason, CodeErrorInfoType type) { failures[code] = (reason, type); }
 
     public void RedeemCode(string code) {
       Offer offer;
-      if (!offers.TryGetValue(code, out offer)) fail(code, CodeErrorInfoType.CODE_INVALID);
-      else if (redeemed.Contains(offer)) fail(code, CodeErrorInfoType.ALREADY_REDEEMED);
+      if (failures.TryGetValue(code, out var f)) fail(code, f.Item1, f.Item2);
+      else if (!offers.TryGetValue(code, out offer)) fail(code, FailReason.SERVER_FAILURE, CodeErrorInfoType.CODE_INVALID);
+      else if (redeemed.Contains(offer)) fail(code, FailReason.SERVER_FAILURE, CodeErrorInfoType.ALREADY_REDEEMED);
       else {
         Console.WriteLine($"batch: redeemed {code}");
         redeemed.Add(offer);
@@ -41,9 +44,9 @@ namespace Batch {
       }
     }
 
-    void fail(string code, CodeErrorInfoType type) {
+    void fail(string code, FailReason reason, CodeErrorInfoType type) {
       Console.WriteLine($"batch: redeem {code} failed: {type}");
-      RedeemCodeFailed?.Invoke(code, FailReason.SERVER_FAILURE, new CodeErrorInfo { Type = type });
+      RedeemCodeFailed?.Invoke(code, reason, new CodeErrorInfo { Type = type });
     }
 
     public void Restore() {

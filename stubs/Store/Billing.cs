@@ -15,10 +15,11 @@ namespace Store {
       done(false);
     }
 
-    // Tests only: nothing else marks a product owned.
+    // Tests only: nothing else marks a product owned; Reset forgets them for the next test.
     public static void SetOwned(string sku) {
       owned.Add(sku);
       Owned?.Invoke(sku);
     }
+    public static void Reset() { owned.Clear(); Owned = null; }
   }
 }

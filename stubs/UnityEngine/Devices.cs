@@ -22,6 +22,7 @@ namespace UnityEngine {
   public static class Input {
     static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
     static readonly Dictionary<KeyCode, int> downAt = new Dictionary<KeyCode, int>(), upAt = new Dictionary<KeyCode, int>();
+    internal static void reset() { held.Clear(); downAt.Clear(); upAt.Clear(); }
     // The host holds and lets go of keys (and mouse buttons as Mouse0..2); Down/Up read true during the next frame.
     public static void press(KeyCode key) { if (held.Add(key)) downAt[key] = Time.frameCount + 1; }
     public static void release(KeyCode key) { if (held.Remove(key)) upAt[key] = Time.frameCount + 1; }

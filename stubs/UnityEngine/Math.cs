@@ -99,6 +99,8 @@ namespace UnityEngine {
     public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color white => new Color(1, 1, 1);
     public static Color gray => new Color(.5f, .5f, .5f);
+    public static Color red => new Color(1, 0, 0);
+    public static Color blue => new Color(0, 0, 1);
     public static implicit operator Color32(Color c) {
       byte k(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255);
       return new Color32(k(c.r), k(c.g), k(c.b), k(c.a));
@@ -175,7 +177,7 @@ namespace UnityEngine {
   }
 
   public static class Random {
-    static System.Random rng = new System.Random(1);
+    internal static System.Random rng = new System.Random(1);
     public static float value => (float)rng.NextDouble();
     public static float Range(float min, float max) => min + (max - min) * value;
     public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;

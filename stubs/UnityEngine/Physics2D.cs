@@ -75,7 +75,7 @@ namespace UnityEngine {
   }
 
   public static class Physics2D {
-    static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+    internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
     internal static void step(float dt) {
       var scene = GameObject.scene().Where(g => g.activeInHierarchy).ToArray();
@@ -88,7 +88,7 @@ namespace UnityEngine {
         for (var j = i + 1; j < cs.Length; j++) {
           Collider2D a = cs[i], b = cs[j];
           Rigidbody2D ra = bodies[i], rb = bodies[j];
-          if (ra == rb || !bounds[i].Intersects(bounds[j])) continue;
+          if (ra == rb || !overlap(bounds[i], bounds[j])) continue;
           var trigger = a.isTrigger || b.isTrigger;
           if (trigger ? !ra && !rb : !(ra && !ra.isKinematic || rb && !rb.isKinematic)) continue;
           now.Add((a, b));
@@ -98,6 +98,10 @@ namespace UnityEngine {
       foreach (var (a, b) in touching) if (!now.Contains((a, b))) contact(a, b, "Exit");
       touching = now;
     }
+
+    // 2D physics ignores z.
+    static bool overlap(Bounds a, Bounds b) =>
+      a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
 
     static void contact(Collider2D a, Collider2D b, string phase) {
       if (a.isTrigger || b.isTrigger) {

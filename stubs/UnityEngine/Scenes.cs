@@ -17,6 +17,7 @@ namespace UnityEngine.SceneManagement {
     static Scene active;
     static int pending = -1;
 
+    internal static void reset() { scenes.Clear(); active = default; pending = -1; }
     // The host registers each scene's builder, in build-index order.
     public static void register(string name, Action build) => scenes.Add((name, build));
     public static Scene GetActiveScene() => active;
@@ -45,7 +46,7 @@ namespace UnityEngine {
     // Loads from the file if it exists; every change is saved to it.
     public static void useFile(string path) {
       file = path;
-      values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+      values = path != null && File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
     }
     static void set(string key, string v) { values[key] = v; Save(); }
     public static void Save() { if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(values)); }

@@ -10,6 +10,7 @@ namespace Game.Tests {
 
     [Fact]
     public void instantiatePointsReferencesInsideTheTreeAtTheClonesAndKeepsOthers() {
+      Engine.reset();
       var root = new GameObject("root");
       var child = new GameObject("child");
       child.transform.SetParent(root.transform, false);
@@ -28,6 +29,7 @@ namespace Game.Tests {
 
     [Fact]
     public void destroyTakesEffectAtTheEndOfTheFrameThenTheObjectIsNull() {
+      Engine.reset();
       var g = new GameObject("doomed");
       Object.Destroy(g);
       Assert.True(g != null);

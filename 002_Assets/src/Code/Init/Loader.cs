@@ -90,6 +90,9 @@ namespace Assets.Code.Init {
           ? new AdsInitPartFKRs(offerwall, noAds, wModels, adsSubsystem, analytics, unlockScreens, iab, lorvarelConfig, fkrs)
           : new AdsInitPart(offerwall, noAds, adsSubsystem, analytics, unlockScreens, iab, lorvarelConfig, gameConfig)
       );
+      noAds.onClick.subscribe(_ => lorvarelConfig.onComplete(cfg => iab.billingSupported.value.flatten().each(b =>
+        b.purchase(new PurchaseOrder(cfg.iapData.noAdsSku))
+      )));
       var batchUnlockedAll = player.boolean("batch-unlocked-all", false, true).toRxRef();
       batch = run("batch", () =>
         Parts.batch
@@ -110,7 +113,10 @@ namespace Assets.Code.Init {
           );
           inBuyScreen.future.onComplete(inBuy => iab.billingSupported.onComplete(billing =>
             gameCoinsView.init(gameCoins.rx, inBuy.map(a => !a && billing.isSome))
+              .onBuyCoinsClicked.subscribe(_ => part.sc.changeScreen(buyCoinsScreen))
           ));
+          buyCoinsScreen.init(iab, gameCoins, gameCoinsView);
+          foreach (var s in screens.GetComponentsInChildren<IHasBuyWithCoinsButton>(true)) s.init(gameCoins);
         }
         else if (gameData is DataForGameTypeAdvanced advancedData)
           part = new ScreensInitPartAdvanced(
@@ -118,14 +124,19 @@ namespace Assets.Code.Init {
             menuTerrain, buyWholeGameScreens, analytics, iab, batch, lorvarelSubsystem,
             (AdvancedGameConfig) gameConfig, dialogFactory
           );
-        else
+        else {
+          // The whole game is unlocked once owned through the store or by a promo code.
+          var ponyData = (DataForGameTypePony) gameData;
+          var owned = iab.getPurchase(ponyData.ponyScreenPrefab.wholeGame.skuForPlatform(Application.platform)).purchased;
           part = ScreensInitPartPony.a(
-            (DataForGameTypePony) gameData, batchUnlockedAll, wModels, screens, rateUs, additionalButtonsPanel,
+            ponyData, batchUnlockedAll.zip(owned, (b, o) => b || o), wModels, screens, rateUs, additionalButtonsPanel,
             selectedWorld, isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens, analytics, iab, batch,
             lorvarelSubsystem, (PonyGameConfig) gameConfig, dialogFactory
           );
-        part.init();
+        }
+        // Ads first, so the first screen already gets its offerwall button.
         adsPart.init();
+        part.init();
         return part;
       });
     }

@@ -22,6 +22,7 @@ using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Assets.Code.Init {
   /// <summary>
@@ -29,7 +30,7 @@ namespace Assets.Code.Init {
   /// and level finished, with the back button and the screen events they raise.
   /// </summary>
   public class ScreensInitPart {
-    protected readonly ScreenController sc;
+    public readonly ScreenController sc;
     protected readonly ScreensBinding screens;
     protected readonly IRxRef<WorldModel> selectedWorld;
     protected readonly LORVARELAnalytics analytics;
@@ -84,6 +85,7 @@ namespace Assets.Code.Init {
 
       // The first worlds are free to play.
       foreach (var w in wModels.Take(config.init.unlockedWorlds)) w.unlockTemporary();
+      foreach (var w in wModels) foreach (var c in w.carsSkinModels.Take(config.init.unlockedCars)) c.unlockTemporary();
       screens.start.play.onClick.subscribe(_ => sc.changeScreen(onStartClickChangeScreen));
       for (var i = 0; i < screens.worldButtons.Length; i++) {
         var world = wModels[i];
@@ -105,29 +107,52 @@ namespace Assets.Code.Init {
         foreach (var ads in adsPart.ads.value) ads.showInterstitial();
       });
       backButton.onClick.subscribe(_ => sc.back());
+      settingsButton.onClick.subscribe(_ => Settings.soundsEnabled.value = !Settings.soundsEnabled.value);
+      Settings.soundsEnabled.subscribe(on => {
+        foreach (var t in settingsButton.GetComponentsInChildren<Text>()) t.text = on ? "Sounds: on" : "Sounds: off";
+      });
+      screens.worldUnlock.buy.onClick.subscribe(_ => {
+        var world = selectedWorld.value;
+        foreach (var billing in iab.billingSupported.value.flatMap(a => a))
+          PurchasesInitPart.purchaseItem(
+            sc, config.general.parentalGate, analytics, billing, world.binding.iapData.toPurchaseOrder, screens, dialogFactory
+          ).onComplete(paid => { if (paid) worldClicked(world); });
+      });
     }
 
     void worldClicked(WorldModel world) {
       var locked = !world.isUnlocked && !world.isUnlockedTimed;
       analytics.report(new AE_WorldSelected(world.name, locked));
+      selectedWorld.value = world;
       if (locked) {
-        dialogFactory.createShortInfo("This world is locked.");
+        screens.worldUnlock.nameSuffix = world.name;
+        screens.worldUnlock.title.text = world.binding.iapData.defaultLanguageListing.title;
+        sc.changeScreen(screens.worldUnlock);
         return;
       }
-      selectedWorld.value = world;
       selectedCar = F.none<CarSprites>();
       sc.changeScreen(onWorldSelectClickChangeScreen);
     }
 
     void carClicked(CarsSkinModel car) {
-      var locked = !car.isUnlocked.value;
+      var locked = carLocked(car);
       analytics.report(new AE_CarSelected(car.prefab.name, locked));
       if (locked) {
-        dialogFactory.createShortInfo("This car is locked.");
+        if (screens.carUnlock) {
+          screens.carUnlock.show(car);
+          sc.changeScreen(screens.carUnlock);
+        }
+        else dialogFactory.createShortInfo("This car is locked.");
         return;
       }
       selectedCar = F.some(car.prefab);
       sc.changeScreen(screens.levelSelect);
+    }
+
+    // Owned, or its star condition met.
+    bool carLocked(CarsSkinModel car) {
+      var w = selectedWorld.value;
+      return !car.isUnlocked.value && !(w.carRequiredStars(car.prefab) > 0 && w.isCarUnlocked(car.prefab));
     }
 
     /// <summary>
@@ -155,26 +180,29 @@ namespace Assets.Code.Init {
     }
 
     protected virtual void nextLevel() {
-      selectedLevelNumber = selectedLevelNumber.next;
-      loadSelectedLevel();
+      var current = selectedLevelNumber;
+      selectedLevelNumber = current.next;
+      if (!loadSelectedLevel()) selectedLevelNumber = current;
     }
 
     /// <summary>
     /// Starts the selected level of the selected world: true only if it is playable. The play
-    /// screen is set up once the level's scene has started.
+    /// screen shows and is set up once the level's scene has started, so it never runs without a car.
     /// </summary>
     protected virtual bool loadSelectedLevel() {
       var world = selectedWorld.value;
       LevelId id = selectedLevelNumber;
       if (id.value >= world.binding.numberOfLevels || !world.canPlayLevel(id)) return false;
+      // A restart from the play screen (its pause panel) leaves it first, so the level starts afresh.
+      if (sc.active.value == screens.play) sc.backTo(screens.levelSelect);
       var label = world.getLevelLabel(selectedLevelNumber);
       world.levelStarted(id);
       analytics.report(new AE_LevelStarted(label));
       screens.play.nameSuffix = label;
-      sc.changeScreen(screens.play);
       SceneManager.LoadScene(label);
       var carSprites = selectedCarSprites;
       ASync.WithDelay(0, () => {
+        sc.changeScreen(screens.play);
         screens.play.init(world.binding.carPrefab, carSprites, world.binding, label, id, adsPart.bannerIsShowing);
         foreach (var cb in world.onLoadCallbacks) cb.run();
       });
@@ -197,6 +225,7 @@ namespace Assets.Code.Init {
         for (var i = 0; i < screens.carButtons.Length; i++) {
           screens.carButtons[i].gameObject.SetActive(i < cars.Length);
           if (i < cars.Length) screens.carButtons[i].setCar(cars[i].prefab);
+          screens.carLocks[i].SetActive(i < cars.Length && carLocked(cars[i]));
         }
       }
       adsPart.offerwall.gameObject.SetActive(adsPart.offerwall.ready && isScreenNameInList(s, adsPart.showOfferwallScreens));
@@ -204,6 +233,8 @@ namespace Assets.Code.Init {
         var banner = isScreenNameInList(s, adsPart.showBannerScreens);
         if (banner && !ads.bannerShowing.value.isSome) ads.showBanner();
         if (!banner && ads.bannerShowing.value.isSome) ads.hideBanner();
+        // The no-ads offer goes with the banner.
+        adsPart.canShowNoAds.value = banner;
       }
       analytics.report(new AE_ScreenView(string.IsNullOrEmpty(s.nameSuffix) ? s.name : $"{s.name} {s.nameSuffix}"));
     }

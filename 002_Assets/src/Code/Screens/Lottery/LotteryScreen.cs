@@ -2,6 +2,7 @@ using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Models;
+using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Events;
 using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace Assets.Code.Screens.Lottery {
   /// <summary>
   /// Prize boxes: play charges the box price and shows them closed. The first box opened is paid
   /// for; each further one costs the additional car price. An opened box shows a locked car, now
-  /// unlocked for good; tapping that car leaves the screen.
+  /// unlocked for good; tapping that car goes back to the cars.
   /// </summary>
   public class LotteryScreen : Screen {
     public LotteryBoxBinding[] boxes;
@@ -22,7 +23,7 @@ namespace Assets.Code.Screens.Lottery {
       this.settings = settings;
       foreach (var b in boxes) {
         b.box.uiClick().subscribe(_ => open(b));
-        b.carButton.gameObject.uiClick().subscribe(_ => eventStream.push(ScreenEventBackClicked.instance));
+        b.carButton.gameObject.uiClick().subscribe(_ => eventStream.push(ScreenEventCarSelectClicked.instance));
       }
     }
 
@@ -38,19 +39,14 @@ namespace Assets.Code.Screens.Lottery {
     }
 
     void open(LotteryBoxBinding b) {
-      if (b.opened) return;
-      if (boxes.Any(o => o.opened)) {
-        if (gameCoins.coins < settings.additionalCarPrice) {
-          eventStream.push(ScreenEventNeedMoreCoins.instance);
-          return;
-        }
-        gameCoins.coins -= settings.additionalCarPrice;
-      }
+      var locked = world.carsSkinModels.Where(c => !c.isUnlocked.value).ToArray();
+      if (b.opened || locked.Length == 0) return;
+      if (boxes.Any(o => o.opened) && !IHasBuyWithCoinsButton.pay(
+        gameCoins, settings.additionalCarPrice, eventStream, world.analytics, "lottery", "additional_car"
+      )) return;
       b.opened = true;
       b.boxShake.DOPause();
       b.box.SetActive(false);
-      var locked = world.carsSkinModels.Where(c => !c.isUnlocked.value).ToArray();
-      if (locked.Length == 0) return;
       var car = locked[Random.Range(0, locked.Length)];
       car.unlockPermanently();
       b.carButton.setCar(car.prefab);

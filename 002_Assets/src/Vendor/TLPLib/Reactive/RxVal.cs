@@ -76,6 +76,9 @@ namespace com.beltelor.LORVARELLib.Reactive {
         return new Subscription(() => { foreach (var s in subs) s.unsubscribe(); });
       });
 
+    public static IRxVal<C> zip<A, B, C>(this IRxVal<A> a, IRxVal<B> b, Func<A, B, C> f) =>
+      a.zip(b, b).map(t => f(t._1, t._2));
+
     // None while the source is None, otherwise Some of the current value of f(a).
     public static IRxVal<Option<B>> optFlatMap<A, B>(this IRxVal<Option<A>> src, Func<A, IRxVal<B>> f) =>
       new RxFn<Option<B>>(() => src.value.map(a => f(a).value), onChange => {
