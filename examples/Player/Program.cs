@@ -13,8 +13,6 @@ namespace Player {
       var type = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "fkr";
       var prefs = Array.IndexOf(args, "--prefs");
       if (prefs >= 0) PlayerPrefs.useFile(args[prefs + 1]);
-      var config = Array.IndexOf(args, "--config");
-      if (config >= 0) GeneratedBuildInfo.customTestGameConfig = Path.GetFullPath(Path.ChangeExtension(args[config + 1], null));
       Scenes.start(type);
       string line;
       while ((line = Console.ReadLine()) != null) {

@@ -1,6 +1,5 @@
-// The coins' part of the FKR main scene: labels on the box and shop buttons, two coin packs, the coin that flies,
-// three lottery boxes, the prize box after a win, the buy-with-coins buttons and the car unlock screen.
-using System.Collections.Generic;
+// The coins' part of the FKR main scene: two coin packs, the lottery boxes' open buttons, the prize box after a win,
+// the buy-with-coins buttons, the car unlock screen, and labels.
 using System.Linq;
 using Assets.Code.Currency;
 using Assets.Code.GameType;
@@ -14,38 +13,28 @@ using UnityEngine.UI;
 namespace Player {
   public static partial class Scenes {
     static void coins(ScreensBinding binding, Loader loader, Transform root) {
-      label(wire(loader.gameCoinsView), "BuyCoins", "+");
-      var box = (BuySupriseBoxBinding) wire(loader.buyBoxScreen.binding = add<BuySupriseBoxBinding>("Binding", loader.buyBoxScreen.transform));
-      label(box, "BuyBoxButton", "Buy box");
-      label(box, "CloseButton", "Close");
-      var shop = loader.buyCoinsScreen;
-      shop.binding = (BuyCoinsDialogBinding) wire(add<BuyCoinsDialogBinding>("Binding", shop.transform));
-      label(shop.binding, "CloseButton", "Close");
+      var shop = (BuyCoinsScreen) wire(loader.buyCoinsScreen);
       shop.packs = new[] { 1000, 5000 }.Select(n => new BuyCoinsScreen.Pack { item = { sku = "coins_" + n }, coins = n }).ToArray();
-      shop.binding.buyCoinsButtons = new List<BuyCoinsButton>(shop.packs.Select(p => {
-        var b = (BuyCoinsButton) wire(add<BuyCoinsButton>("Pack" + p.coins, shop.binding.transform));
-        b.price.text = p.coins == 1000 ? "0.99" : "3.99";
-        return label(b, "Button", "Buy");
-      }));
-      shop.transfer = (CoinTransferBinding) wire(add<CoinTransferBinding>("Transfer", shop.transform, false));
+      shop.binding.buyCoinsButtons = shop.packs.Select(p => (BuyCoinsButton) wire(add<BuyCoinsButton>("Pack" + p.coins, shop.binding.transform))).ToList();
+      shop.transfer.gameObject.SetActive(false);
       foreach (var b in ((DataForGameTypeFKR) loader.gameData).currencyModule.lotteryScreen.boxes)
         b.box = button("Box", b.transform, "Open").gameObject;
-      var won = binding.levelFinished;
-      var prize = (WinningsBox) wire(add<WinningsBox>("WinningsBox", won.transform));
-      set(won, "winningsBox", prize);
-      set(won, "box", prize.box);
-      label(prize, "Box", "Open");
-      label(prize, "DoubleCoins", "Double with a video");
-      prize.boxOpenCoins.gameObject.AddComponent<Text>().text = "Tap to bank";
+      var prize = (WinningsBox) wire(add<WinningsBox>("WinningsBox", binding.levelFinished.transform));
+      set(binding.levelFinished, "winningsBox", prize);
+      set(binding.levelFinished, "box", prize.box);
+      prize.boxOpenCoins.gameObject.AddComponent<Text>();
       prize.carButton.gameObject.SetActive(false);
       binding.worldUnlock.buyWithCoins = button("BuyWithCoins", binding.worldUnlock.transform, "Buy with coins");
       binding.carUnlock = screen<CarUnlockScreen>("CarUnlock", root);
       binding.carUnlock.buyWithCoins = button("BuyWithCoins", binding.carUnlock.transform, "Buy with coins");
-    }
-
-    static T label<T>(T c, string child, string text) where T : Component {
-      c.transform.Find(child).GetComponent<Text>().text = text;
-      return c;
+      wire(loader.gameCoinsView);
+      wire(loader.buyBoxScreen);
+      foreach (var (path, text) in new[] {
+        ("Coins/BuyCoins", "+"), ("BuyBox/Binding/BuyBoxButton", "Buy box"), ("BuyBox/Binding/CloseButton", "Close"),
+        ("BuyCoins/Binding/CloseButton", "Close"), ("BuyCoins/Binding/Pack1000/Button", "Buy"), ("BuyCoins/Binding/Pack5000/Button", "Buy"),
+        ("LevelFinished/WinningsBox/Box", "Open"), ("LevelFinished/WinningsBox/DoubleCoins", "Double with a video"),
+        ("LevelFinished/WinningsBox/BoxOpenCoins", "Tap to bank")
+      }) root.Find(path).GetComponent<Text>().text = text;
     }
   }
 }

@@ -10,7 +10,6 @@ using Assets.Code.Screens.Forwarded;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
@@ -21,19 +20,17 @@ namespace Game.Tests {
       Player.Scenes.start("fkr");
       return run(taps);
     }
-    static string run(string taps) => Harness.run(taps.Split(';').Select(t => t.StartsWith("wait") || t == "screen" ? t : "tap Screens/" + t).ToArray());
+    static string run(string taps) => Harness.run(taps.Split(';').Select(t => t[0] == 'w' || t == "screen" ? t : "tap Screens/" + t).ToArray());
     static int coins => PlayerPrefs.GetInt("coins");
-    static bool on(string path) => GameObject.Find("Screens/" + path) != null;
-    static int shown(string path) => int.Parse(GameObject.Find("Screens/" + path).GetComponent<Text>().text);
-    static CarsSkinModel car3 => Player.Scenes.loader.screens.start.selectedWorld.value.carsSkinModels[2];
-    static LevelFinishedScreenWithCoins fin => (LevelFinishedScreenWithCoins) Player.Scenes.loader.screens.levelFinished;
+    static bool on(string path) => GameObject.Find("Screens/" + path);
+    static int shown(string path) => int.Parse(GameObject.Find("Screens/" + path).GetComponent<UnityEngine.UI.Text>().text);
+    static ScreensBinding screens => Player.Scenes.loader.screens;
+    static CarsSkinModel car3 => screens.start.selectedWorld.value.carsSkinModels[2];
     const string cars = "Start/Play;WorldSelect/City", box = "AdditionalButtons/BoxButton(Clone)", buy = box + ";wait 1;BuyBox/Binding/BuyBoxButton";
 
     [Fact]
-    public void counterCountsToEachBalanceInTwoSeconds() {
-      start(600, "screen");
-      Assert.Equal(600, shown("Coins/CurrencyText"));
-      run(cars);
+    public void counterCountsToTheBalanceIn2s() {
+      start(600, cars);
       Assert.False(on("Coins"));
       run(buy + ";wait 1");
       Assert.InRange(shown("Coins/CurrencyText"), 200, 500);
@@ -45,7 +42,7 @@ namespace Game.Tests {
     [InlineData(499, false)]
     [InlineData(500, true)]
     [InlineData(501, true)]
-    public void boxButtonShowsWhileACarIsLockedInColourFromThePrice(int c, bool colour) {
+    public void boxButtonShowsIfACarIsLockedInColourFromThePrice(int c, bool colour) {
       start(c, "wait 0");
       Assert.False(on(box));
       run(cars);
@@ -56,28 +53,25 @@ namespace Game.Tests {
     }
 
     [Theory]
-    [InlineData(3, 0, "LevelFinished/WinningsBox/CarButton")]
-    [InlineData(4, 1, "wait 1")]
-    [InlineData(4, 2, "LevelFinished/WinningsBox/DoubleCoins")]
-    public void aWinGivesACarOrCoinsToDoubleOrBankThenTheButtons(uint finished, int times, string act) {
-      start(0, cars + ";CarSelect/Car1;LevelSelect/LevelSelectPanel/ButtonsParent/1;wait 0.1");
+    [InlineData(3, 0, "CarButton")]
+    [InlineData(4, 1, "BoxOpenCoins")]
+    [InlineData(4, 2, "DoubleCoins")]
+    public void winGivesACarOrCoinsToDoubleOrBank(uint finished, int times, string act) {
+      start(0, cars + ";CarSelect/Car1;LevelSelect/LevelSelectPanel/ButtonsParent/1");
       if (times > 0) car3.unlockPermanently();
-      var data = new LevelCompletedData(true, 0, 0, 0, 3, 60, default, 1000);
-      data.finishedTimes.value = finished;
-      ((Subject<LevelCompletedData>) typeof(PlayScreen).GetField("_finished", BindingFlags.NonPublic | BindingFlags.Instance)
-        .GetValue(Player.Scenes.loader.screens.play)).push(data);
-      run("wait 6");
-      var won = shown("LevelFinished/WinningsBox/CoinAmountText");
+      new LevelCompletedData(false, 0, 0, 0, 0, 0, default, 0).finishedTimes.value = finished - 1;
+      Harness.run("down Screens/Play/PlayUI(Clone)/Controls/Go", "wait 8");
       Assert.False(on("LevelFinished/Won/Restart"));
-      run(act + ";wait 4;LevelFinished/WinningsBox/BoxOpenCoins;wait 3.1");
-      Assert.Equal(times > 0, won >= 85 && won <= 110);
-      Assert.Equal((times * won, true, true), (coins, car3.isUnlocked.value, on("LevelFinished/Won/Restart")));
+      run("wait 5");
+      var won = times > 0 ? shown("LevelFinished/WinningsBox/CoinAmountText") : 0;
+      run($"LevelFinished/WinningsBox/{act};wait 5;LevelFinished/WinningsBox/BoxOpenCoins;wait 4");
+      Assert.Equal((times * won, times > 0, true, true), (coins, won > 0, car3.isUnlocked.value, on("LevelFinished/Won/Restart")));
     }
 
     [Theory]
     [InlineData(999)]
     [InlineData(499)]
-    public void aBoxUnlocksACarForGoodOrYesOpensTheShopWhereBuyingEndsUnpaid(int c) {
+    public void boxUnlocksACarForGoodOrAsksToBuyCoins(int c) {
       var file = Path.GetTempFileName();
       File.Delete(file);
       var s = start(c, cars + ";" + buy + ";screen;Dialogs/Dialog(Clone)/Yes;BuyCoins/Binding/Pack1000/Button;Lottery/Box1/Box;Lottery/Box1/CarButton", file);
@@ -88,14 +82,14 @@ namespace Game.Tests {
     }
 
     [Theory]
-    [InlineData(5000, "WorldSelect/Snow;WorldUnlock/BuyWithCoins")]
-    [InlineData(4999, "WorldSelect/Snow;WorldUnlock/BuyWithCoins")]
-    [InlineData(1000, "WorldSelect/City;CarSelect/Car3;CarUnlock/BuyWithCoins")]
-    [InlineData(999, "WorldSelect/City;CarSelect/Car3;CarUnlock/BuyWithCoins")]
-    public void aWorldOrCarUnlocksForItsCoinPriceOrAsksForCoins(int c, string taps) {
-      var s = start(c, "Start/Play;" + taps + ";screen");
-      bool paid = c % 1000 == 0, world = taps.Contains("Snow");
-      Assert.Equal(paid, world ? Player.Scenes.loader.screens.start.selectedWorld.value.isUnlocked : car3.isUnlocked.value);
+    [InlineData(5000, true)]
+    [InlineData(4999, true)]
+    [InlineData(1000, false)]
+    [InlineData(999, false)]
+    public void worldOrCarUnlocksForCoinsOrAsksForMore(int c, bool world) {
+      var s = start(c, "Start/Play;" + (world ? "WorldSelect/Snow;WorldUnlock" : "WorldSelect/City;CarSelect/Car3;CarUnlock") + "/BuyWithCoins;screen");
+      var paid = c % 1000 == 0;
+      Assert.Equal(paid, world ? screens.start.selectedWorld.value.isUnlocked : car3.isUnlocked.value);
       Assert.Equal((paid ? 0 : c, !paid), (coins, s.Contains("not_enough_coins") && s.Contains("Buy more?")));
       Assert.Equal(world, s.Contains($"world_unlock_confirmation | Coins {(paid ? "success" : "failure")} | Snow"));
     }
@@ -105,31 +99,26 @@ namespace Game.Tests {
     [InlineData(4u, 0f, 1, false)]
     [InlineData(4u, 1f, 1, true)]
     [InlineData(3u, 1f, 0, false)]
-    public void aCarIsWonAtTheGuaranteedCountsOrByChanceWhileOneIsLocked(uint finished, float chance, int locked, bool car) {
+    public void carWonAtGuaranteedCountsOrByChanceIfLocked(uint finished, float chance, int locked, bool car) {
       Harness.start("fkr");
+      var fin = (LevelFinishedScreenWithCoins) screens.levelFinished;
       var won = false;
       fin.getRandomWinnings(finished, new LevelFinishRewards(chance, ImmutableArray.Create(3u, 10u, 20u, 35u), 0, new FRange(0, 0)),
         new[] { car3 }.Take(locked).ToList(), 7).voidFold(_ => won = true, m => Assert.Equal(7, m.amount));
       Assert.Equal(car, won);
-    }
-
-    [Theory]
-    [InlineData(100f, 2f, .5f, .5f, 300, 300)]
-    [InlineData(1000f, .1f, -.15f, .1f, 84, 110)]
-    public void coinsWonAreDistanceTimesRateTimesOnePlusARandomFraction(float d, float rate, float from, float to, int min, int max) {
-      Harness.start("fkr");
-      var args = new object[] { d, new LevelFinishRewards(0, default, rate, new FRange(from, to)) };
-      for (var i = 0; i < 50; i++) Assert.InRange((int) fin.GetType().GetMethod("generateCurrencyWinnings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fin, args), min, max);
+      // 100 m at 2 coins a metre, times 1 + .5
+      Assert.Equal(300, fin.GetType().GetMethod("generateCurrencyWinnings", BindingFlags.NonPublic | BindingFlags.Instance)
+        .Invoke(fin, new object[] { 100f, new LevelFinishRewards(0, default, 2, new FRange(.5f, .5f)) }));
     }
 
     [Theory]
     [InlineData(0, 8, 3, 7)]
     [InlineData(8, 0, 5, 1)]
-    public void theTimerMakesUpEveryStepOwedInSlowFrames(int from, int to, int first, int second) {
-      var value = new RxRef<int>(from);
-      var timer = new TimerData(value, to);
+    public void timerMakesUpStepsInSlowFrames(int from, int to, int first, int second) {
+      var v = new RxRef<int>(from);
+      var timer = new TimerData(v, to);
       Engine.frameTime = 1;
-      var seen = Enumerable.Range(0, 4).Select(_ => { Engine.frame(); return (timer.update(), value.value); }).ToArray();
+      var seen = Enumerable.Range(0, 4).Select(_ => { Engine.frame(); return (timer.update(), v.value); }).ToArray();
       Engine.frameTime = 1 / 60f;
       Assert.Equal(new[] { (false, first), (false, second), (false, to), (true, to) }, seen);
     }

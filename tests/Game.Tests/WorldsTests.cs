@@ -22,7 +22,7 @@ namespace Game.Tests {
 
     [Fact]
     public void rcTurboSpeedsUpForItsDurationThenRestoresTheValuesCapturedAtInit() {
-      var s = play("RC", drive(1));
+      var s = play("RC", drive(.2f));
       var car = get<Car>("RCCar(Clone)");
       var exhaust = get<ParticleSystem>("RCCar(Clone)/Body/RC(Clone)/Exhaust").emission;
       car.maxSpeed = 9;

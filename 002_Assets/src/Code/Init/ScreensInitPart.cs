@@ -138,10 +138,7 @@ namespace Assets.Code.Init {
       var locked = carLocked(car);
       analytics.report(new AE_CarSelected(car.prefab.name, locked));
       if (locked) {
-        if (screens.carUnlock) {
-          screens.carUnlock.show(car);
-          sc.changeScreen(screens.carUnlock);
-        }
+        if (screens.carUnlock && screens.carUnlock.show(car)) sc.changeScreen(screens.carUnlock);
         else dialogFactory.createShortInfo("This car is locked.");
         return;
       }

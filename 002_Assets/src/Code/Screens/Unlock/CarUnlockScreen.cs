@@ -11,22 +11,28 @@ namespace Assets.Code.Screens.Unlock {
     public UIClickForwarder buyWithCoins;
     public Text title, coinPrice;
     CarsSkinModel car;
+    GameCoinsModel gameCoins;
 
     // Left once the car is bought, so back skips it.
     public override bool recordInHistory => false;
     int price => ((FKRsGameConfig) gameConfig).coins.lottery.additionalCarPrice;
 
-    public void init(GameCoinsModel gameCoins) =>
+    public void init(GameCoinsModel gameCoins) {
+      this.gameCoins = gameCoins;
       buyWithCoins.onClick.subscribe(_ => {
         if (!IHasBuyWithCoinsButton.pay(gameCoins, price, eventStream, world.analytics, "car_unlock", car.prefab.name)) return;
         car.unlockPermanently();
         eventStream.push(ScreenEventBackClicked.instance);
       });
+    }
 
-    public void show(CarsSkinModel car) {
+    // False where the game has no coins.
+    public bool show(CarsSkinModel car) {
+      if (gameCoins == null) return false;
       this.car = car;
       title.text = car.prefab.name;
       coinPrice.text = price.ToString();
+      return true;
     }
   }
 }
