@@ -67,17 +67,20 @@ namespace com.beltelor.LORVARELLib.Reactive {
   public static class RxValExts {
     static Func<Action<Unit>, ISubscription> on<A>(IRxVal<A> src) => f => src.subscribe(_ => f(F.unit));
 
+    // Any of the sources' changes.
+    static Func<Action<Unit>, ISubscription> any(params Func<Action<Unit>, ISubscription>[] sources) => f => {
+      var subs = Array.ConvertAll(sources, s => s(f));
+      return new Subscription(() => { foreach (var s in subs) s.unsubscribe(); });
+    };
+
     public static IRxVal<B> map<A, B>(this IRxVal<A> src, Func<A, B> f) =>
       new RxFn<B>(() => f(src.value), on(src));
 
     public static IRxVal<Tpl<A, B, C>> zip<A, B, C>(this IRxVal<A> a, IRxVal<B> b, IRxVal<C> c) =>
-      new RxFn<Tpl<A, B, C>>(() => new Tpl<A, B, C>(a.value, b.value, c.value), f => {
-        var subs = new[] { a.subscribe(_ => f(F.unit)), b.subscribe(_ => f(F.unit)), c.subscribe(_ => f(F.unit)) };
-        return new Subscription(() => { foreach (var s in subs) s.unsubscribe(); });
-      });
+      new RxFn<Tpl<A, B, C>>(() => new Tpl<A, B, C>(a.value, b.value, c.value), any(on(a), on(b), on(c)));
 
     public static IRxVal<C> zip<A, B, C>(this IRxVal<A> a, IRxVal<B> b, Func<A, B, C> f) =>
-      a.zip(b, b).map(t => f(t._1, t._2));
+      new RxFn<C>(() => f(a.value, b.value), any(on(a), on(b)));
 
     // None while the source is None, otherwise Some of the current value of f(a).
     public static IRxVal<Option<B>> optFlatMap<A, B>(this IRxVal<Option<A>> src, Func<A, IRxVal<B>> f) =>
