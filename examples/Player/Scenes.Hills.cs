@@ -16,8 +16,6 @@ namespace Player {
       var coins = add<HillCoins>("HillCoins", null);
       coins.generator = hill;
       coins.coinPrefab = GameObject.prefab("Coin");
-      // HillCoins watches Camera.main: the camera the play screen moves.
-      loader.screens.play.camera.gameObject.tag = "MainCamera";
     }
   }
 }

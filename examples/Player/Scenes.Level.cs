@@ -43,17 +43,11 @@ namespace Player {
       w.worldButtonLockEffectColor = new Color(1, w.name.Length / 8f, 0);
       var ui = GameObject.prefab("PlayUI", typeof(RectTransform), playUIType(w.name)).GetComponent<StandardPlayUI>();
       var controls = node("Controls", ui.transform);
-      UIDownUp control(string name, string label) {
-        var b = add<UIDownUp>(name, controls);
-        b.gameObject.AddComponent<Text>().text = label;
-        b.gameObject.AddComponent<Image>();
-        return b;
-      }
       set(ui, "controls", controls);
-      set(ui, "goButton", control("Go", "Go"));
+      set(ui, "goButton", control<UIDownUp>(ui, "Go"));
       ui.goButtonImage = ui.GetComponentInChildren<Image>(true);
-      set(ui, "leftTilt", control("LeftTilt", "<"));
-      set(ui, "rightTilt", control("RightTilt", ">"));
+      set(ui, "leftTilt", control<UIDownUp>(ui, "LeftTilt", "<"));
+      set(ui, "rightTilt", control<UIDownUp>(ui, "RightTilt", ">"));
       set(ui, "leftTiltImage", controls.Find("LeftTilt").GetComponent<Image>());
       set(ui, "rigthTiltImage", controls.Find("RightTilt").GetComponent<Image>());
       w.playUIPrefab = ui;
@@ -81,10 +75,9 @@ namespace Player {
       level.useFinishDelay = true;
       level.finishDelaySeconds = 1;
       var lp = level.worldBindingLp = root.gameObject.AddComponent<WorldBindingLevelPart>();
-      SoundInfo sound(string name) { var s = add<SoundInfo>(name, root); s.clip = clip(name); return s; }
-      lp.hitSoundData = new[] { new HitSoundData { sprite = bump, sound = sound("hit") } };
+      lp.hitSoundData = new[] { new HitSoundData { sprite = bump, sound = sound("hit", root) } };
       lp.driveSoundData = new[] { new DriveSoundData { sprite = road, sound = new ContinuousSoundInfo { clip = clip("drive") } } };
-      lp.finishSound = sound("finish");
+      lp.finishSound = sound("finish", root);
       node("Start Position", root).localPosition = new Vector3(0, 1);
       box("Road", root, 100, -1, 240, 2, road);
       foreach (var x in new[] { 5, 7, 9 }) box("Coin", root, x, 1, .5f, .5f, tag: "coin");

@@ -25,9 +25,10 @@ namespace Player {
       return p;
     }
 
-    static T control<T>(Component ui, string name) where T : Component {
+    // A button of the play UI's controls, labelled with its name unless given a label.
+    static T control<T>(Component ui, string name, string label = null) where T : Component {
       var b = add<T>(name, ui.transform.Find("Controls"));
-      b.gameObject.AddComponent<Text>().text = name;
+      b.gameObject.AddComponent<Text>().text = label ?? name;
       b.gameObject.AddComponent<Image>();
       return b;
     }
