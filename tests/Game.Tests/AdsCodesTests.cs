@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.Code.Init;
@@ -57,12 +56,7 @@ namespace Game.Tests {
 
     [Fact]
     public void dayUnlockOpensTodaysWorld() {
-      Harness.start("fkr");
-      var cfg = Path.GetTempFileName();
-      File.WriteAllText(cfg + ".json", Resources.Load<TextAsset>("configs").text
-        .Replace("unlocks\": false", "unlocks\": true").Replace("worlds\": 1", "worlds\": 0"));
-      GeneratedBuildInfo.customTestGameConfig = cfg;
-      try { Harness.start("fkr"); } finally { GeneratedBuildInfo.customTestGameConfig = ""; }
+      Harness.start("fkr", c => c.Replace("unlocks\": false", "unlocks\": true").Replace("worlds\": 1", "worlds\": 0"));
       var now = DateTime.Now;
       var day = now.DayOfYear % worlds.Length;
       Assert.Equal(worlds.Select((w, i) => i == day), worlds.Select(open));

@@ -15,9 +15,10 @@ using Xunit;
 namespace Game.Tests {
   public class CoinsTests {
     static string start(int c, string taps, string prefs = null) {
-      Harness.start("fkr"); Engine.reset(); PlayerPrefs.useFile(prefs);
-      if (c >= 0) PlayerPrefs.SetInt("coins", c);
-      Player.Scenes.start("fkr");
+      Harness.start("fkr", prefs: () => {
+        PlayerPrefs.useFile(prefs);
+        if (c >= 0) PlayerPrefs.SetInt("coins", c);
+      });
       return run(taps);
     }
     static string run(string taps) => Harness.run(taps.Split(';').Select(t => t[0] == 'w' || t == "screen" ? t : "tap Screens/" + t).ToArray());

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Code;
@@ -21,8 +20,8 @@ namespace Game.Tests {
     static string go => "down " + ui("Go", "Gas");
 
     // Starts City-1 through the menus of the game type.
-    static void level(string type) {
-      Harness.start(type);
+    static void level(string type, Func<string, string> config = null) {
+      Harness.start(type, config);
       Harness.run(type == "pony"
         ? new[] { "tap Screens/Start/Play", "tap Customize(Clone)/Play", "tap Screens/WorldSelect/City", "tap Screens/LevelSelect/LevelSelectPanel/ButtonsParent/1" }
         : new[] { "tap Screens/Start/Play", "tap Screens/WorldSelect/City", "tap Screens/CarSelect/Car1", "tap Screens/LevelSelect/LevelSelectPanel/ButtonsParent/1", "tap Screens/LevelSelect/LevelInfo/Play" });
@@ -79,13 +78,7 @@ namespace Game.Tests {
 
     [Theory, InlineData(false), InlineData(true)]
     public void tiltButtonsFollowTheConfig(bool enabled) {
-      var dir = new DirectoryInfo(AppContext.BaseDirectory);
-      while (!Directory.Exists(Path.Combine(dir.FullName, "002_Assets"))) dir = dir.Parent;
-      var cfg = Path.Combine(Path.GetTempPath(), "drive-tilt");
-      File.WriteAllText(cfg + ".json", File.ReadAllText(Path.Combine(dir.FullName, "002_Assets", "Resources", "configs.json"))
-        .Replace("\"tilt-controls\": { \"enabled\": false }", "\"tilt-controls\": { \"enabled\": " + (enabled ? "true" : "false") + " }"));
-      GeneratedBuildInfo.customTestGameConfig = cfg;
-      try { level("pony"); } finally { GeneratedBuildInfo.customTestGameConfig = ""; }
+      level("pony", c => c.Replace("\"tilt-controls\": { \"enabled\": false }", "\"tilt-controls\": { \"enabled\": " + (enabled ? "true" : "false") + " }"));
       var tilt = play.transform.Find("PlayUI(Clone)/Controls/LeftTilt");
       Assert.Equal(enabled, tilt.gameObject.activeSelf);
       Assert.Equal(Player.Scenes.loader.worlds[0].worldButtonLockEffectColor, tilt.GetComponent<Image>().color);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.Code;
 using Assets.Code.Advanced;
@@ -23,14 +22,7 @@ namespace Game.Tests {
     static void play() => run($"tap {LS}LevelSelectPanel/ButtonsParent/1|tap {LS}LevelInfo/Play|wait 0.1");
 
     static void start(bool free = false) {
-      Harness.start("advanced");
-      if (free) {
-        var cfg = Path.GetTempPath() + "fuel-free";
-        File.WriteAllText(cfg + ".json", Resources.Load<TextAsset>("configs").text.Replace("refills\": false", "refills\": true"));
-        GeneratedBuildInfo.customTestGameConfig = cfg;
-        Harness.start("advanced");
-        GeneratedBuildInfo.customTestGameConfig = "";
-      }
+      Harness.start("advanced", free ? c => c.Replace("refills\": false", "refills\": true") : (Func<string, string>) null);
       run("tap Screens/Start/Play|tap Screens/WorldSelect/City|tap Screens/CarSelect/Car1");
     }
 

@@ -11,14 +11,30 @@ namespace Game.Tests {
   public static class Harness {
     static StringWriter output = new StringWriter();
 
-    public static void start(string gameType) {
+    // The config file the game ships.
+    public static readonly string shippedConfig = File.ReadAllText(Path.Combine(
+      AppContext.BaseDirectory, "../../../../../002_Assets/Resources/configs.json"
+    ));
+
+    // prefs runs on the fresh, empty prefs before the start; config, when given, turns the shipped config into the one
+    // the game reads (null: no config file at all).
+    public static void start(string gameType, Func<string, string> config = null, Action prefs = null) {
       Engine.reset();
+      Store.Billing.Reset();
       GoogleAnalyticsV4.hits.Clear();
       Firebase.Analytics.FirebaseAnalytics.hits.Clear();
-      Store.Billing.Reset();
       output = new StringWriter();
       Console.SetOut(output);
-      Player.Scenes.start(gameType);
+      prefs?.Invoke();
+      if (config != null) {
+        var file = Path.Combine(Path.GetTempPath(), "test-config");
+        var text = config(shippedConfig);
+        if (text == null) File.Delete(file + ".json");
+        else File.WriteAllText(file + ".json", text);
+        GeneratedBuildInfo.customTestGameConfig = file;
+      }
+      try { Player.Scenes.start(gameType); }
+      finally { GeneratedBuildInfo.customTestGameConfig = ""; }
     }
 
     // Runs the commands and returns what they printed.

@@ -58,7 +58,7 @@ namespace Game.Tests {
     public void progressAndSoundsAreKeptInThePrefsFile() {
       var file = Path.GetTempFileName();
       File.Delete(file);
-      void start() { Harness.start("fkr"); Engine.reset(); PlayerPrefs.useFile(file); Player.Scenes.start("fkr"); }
+      void start() => Harness.start("fkr", prefs: () => PlayerPrefs.useFile(file));
       start();
       city.levelCompleted(new LevelNumber(1), data(true, 10));
       Assert.Contains("\"Sounds: off\"", Harness.run("tap Screens/Settings", "screen"));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Init;
@@ -12,10 +11,6 @@ using Xunit;
 
 namespace Game.Tests {
   public class StartTests {
-    static readonly string configText = File.ReadAllText(Path.Combine(
-      AppContext.BaseDirectory, "../../../../../002_Assets/Resources/configs.json"
-    ));
-
     [Theory, InlineData("fkr"), InlineData("advanced"), InlineData("pony")]
     public void startShowsTheStartScreenAndTimesEachStage(string gameType) {
       Harness.start(gameType);
@@ -26,22 +21,15 @@ namespace Game.Tests {
 
     [Theory, InlineData("\"delay-seconds\": 77", "delay: 77000ms"), InlineData("{ broken", "not read"), InlineData(null, "not read")]
     public void theGameUsesTheConfigFileOrFallsBackToTheDefaults(string delay, string logged) {
-      var file = Path.Combine(Path.GetTempPath(), "test-config");
-      if (delay != null) File.WriteAllText(file + ".json", configText.Replace("\"delay-seconds\": 120", delay));
-      else File.Delete(file + ".json");
-      GeneratedBuildInfo.customTestGameConfig = file;
-      try {
-        Harness.start("advanced");
-        Assert.Contains(logged, Harness.printed);
-        Assert.Contains("Screens/Start/Play", Harness.run("screen"));
-        if (delay == null) Assert.Contains("delay: 120000ms", Harness.printed);
-      }
-      finally { GeneratedBuildInfo.customTestGameConfig = ""; }
+      Harness.start("advanced", c => delay == null ? null : c.Replace("\"delay-seconds\": 120", delay));
+      Assert.Contains(logged, Harness.printed);
+      Assert.Contains("Screens/Start/Play", Harness.run("screen"));
+      if (delay == null) Assert.Contains("delay: 120000ms", Harness.printed);
     }
 
     [Fact]
     public void eachGameTypeParsesItsSections() {
-      var root = Config.parseJson(configText);
+      var root = Config.parseJson(Harness.shippedConfig);
       Assert.Equal(1000, new FKRsGameConfig(root).coins.lottery.additionalCarPrice);
       Assert.Equal(300, new AdvancedGameConfig(root).advancedSettings.fuelWaitSeconds);
       Assert.False(new PonyGameConfig(root).tiltControlSettings.enabled);
@@ -52,7 +40,7 @@ namespace Game.Tests {
     [InlineData("\"max-fuel\": 5", "\"max-fuel\": \"five\"")]
     [InlineData("[\"CarSelect\"]", "[\"Garage\"]")]
     public void aMissingKeyAWrongTypeOrAnUnknownScreenFails(string from, string to) {
-      var root = Config.parseJson(configText.Replace(from, to));
+      var root = Config.parseJson(Harness.shippedConfig.Replace(from, to));
       Assert.Throws<ConfigFetchException>(() => {
         new FKRsGameConfig(root);
         new AdvancedGameConfig(root);
