@@ -1,5 +1,5 @@
-// The advanced type's part of the scenes: level select's level info and refill panels and its fuel bar, the
-// finished screen's stars, and each world's play UI with gas, brake and a pause panel.
+// The advanced type's part of the scenes: level select's level info (best time, goals, stars) and refill panels and
+// its fuel bar, the finished screen's stars and new-best mark, and each world's play UI with gas, brake and a pause panel.
 using System.Linq;
 using Assets.Code;
 using Assets.Code.GameType;
@@ -19,6 +19,9 @@ namespace Player {
       var info = node("LevelInfo", s.transform, false);
       set(s, "levelInfoPanel", info.gameObject);
       set(s, "levelInfoTitle", add<Text>("Title", info));
+      set(s, "levelInfoBestTime", add<Text>("BestTime", info));
+      set(s, "levelInfoGoals", add<Text>("Goals", info));
+      set(s, "levelInfoStars", stars(info));
       set(s, "play", button("Play", info, "Play"));
       var refill = node("Refill", s.transform, false);
       set(s, "refillPanel", refill.gameObject);
@@ -32,10 +35,13 @@ namespace Player {
       set(bar, "firstBlock", block);
       set(bar.gameObject.AddComponent<FuelBar>(), "bar", bar);
       bar.gameObject.SetActive(true);
-      set(binding.levelFinished, "stars", new[] { "Completed", "Time", "Flips", "NoCrash" }
-        .Select(n => { var t = node(n + "Star", binding.levelFinished.transform); t.gameObject.AddComponent<Text>().text = n + " star"; return t.gameObject; }).ToArray());
+      set(binding.levelFinished, "stars", stars(binding.levelFinished.transform));
+      set(binding.levelFinished, "newBest", label("NewBest", binding.levelFinished.transform, "New best time!"));
       return data;
     }
+
+    static GameObject[] stars(Transform parent) =>
+      new[] { "Completed", "Time", "Flips", "NoCrash" }.Select(n => label(n + "Star", parent, n + " star")).ToArray();
 
     static void advancedPlayUI(WorldBinding w) {
       w.levels[1].achievement1.goal = 3;

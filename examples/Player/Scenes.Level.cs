@@ -53,17 +53,16 @@ namespace Player {
       w.playUIPrefab = ui;
     }
 
-    // The finished screen's won and lost panels, each with its restart and home; next beside them.
+    // The finished screen's won and lost panels, each with its restart and home; next in the won panel.
     static void levelFinished(Assets.Code.Screens.Forwarded.LevelFinishedScreenBase s) {
-      Transform panel(string name) { var t = node(name, s.transform); t.gameObject.AddComponent<Text>().text = name; return t; }
-      Transform won = panel("Won"), lost = panel("Lost");
+      Transform won = label("Won", s.transform, "Won").transform, lost = label("Lost", s.transform, "Lost").transform;
       set(s, "wonGO", won.gameObject);
       set(s, "lostGO", lost.gameObject);
       set(s, "restartOnWin", button("Restart", won, "Restart"));
       set(s, "homeOnWin", button("Home", won, "Home"));
       set(s, "restartOnLose", button("Restart", lost, "Restart"));
       set(s, "homeOnLose", button("Home", lost, "Home"));
-      set(s, "next", button("Next", s.transform, "Next"));
+      set(s, "next", button("Next", won, "Next"));
     }
 
     static void level(Transform root) {

@@ -30,6 +30,7 @@ namespace UnityEngine {
       (T)clone(original, position, rotation);
 
     public static void Destroy(Object obj) { if (alive(obj)) Engine.destroyQueue.Add(obj); }
+    public static void DestroyImmediate(Object obj) { if (alive(obj)) Engine.destroyNow(obj); }
     public static void DontDestroyOnLoad(Object target) => GameObject.of(target).transform.root.gameObject.keep = true;
     public static T[] FindObjectsOfType<T>() where T : Object =>
       GameObject.scene().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();

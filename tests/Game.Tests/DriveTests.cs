@@ -40,11 +40,34 @@ namespace Game.Tests {
       foreach (var s in new[] { "sound: finish", "level_finished | Won | City-1", "avg_fps City-1 | 55-60", "tries_till_first_completion City-1 | 1" })
         Assert.Contains(s, o);
       Assert.True(GameObject.Find(Done + "Won"));
-      Assert.Null(GameObject.Find(Done + "Next"));
+      Assert.Null(GameObject.Find(Done + "Won/Next"));
       Harness.run("wait 2");
       Assert.Equal("35", GameObject.Find(Done + "CoinsText").GetComponent<Text>().text);
-      Assert.Equal(Vector3.one, GameObject.Find(Done + "Next").transform.localScale);
-      Assert.Contains(next, Harness.run("tap " + Done + "Next", "screen"));
+      Assert.Equal(Vector3.one, GameObject.Find(Done + "Won/Next").transform.localScale);
+      Assert.Contains(next, Harness.run("tap " + Done + "Won/Next", "screen"));
+    }
+
+    [Fact]
+    public void backAfterARestartFromTheFinishReachesLevelSelect() {
+      level("pony");
+      Harness.run(go, "wait 9", "tap " + Done + "Won/Restart", "wait 0.1", go, "wait 9", "tap Screens/Back");
+      Assert.True(Player.Scenes.loader.screens.levelSelect.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void gasDrivesForwardAgainAfterAFullSpeedReverse() {
+      level("advanced");
+      Harness.run("down " + ui("Brake"), "wait 2.5", "up " + ui("Brake"));
+      Assert.True(car.body.velocity.x < -car.maxSpeed);
+      Harness.run(go, "wait 1.5");
+      Assert.True(car.body.velocity.x > 0);
+    }
+
+    [Fact]
+    public void advancedPlayUIShowsTheGoalsAndTheStarsPickedUp() {
+      level("advanced");
+      var o = Harness.run("wait 0.1", "screen", go, "wait 3", "screen");
+      foreach (var s in new[] { "GoalsText: \"Goals: Time 60, Flips 1\"", "StarsText: \"Stars: 0\"", "StarsText: \"Stars: 1\"" }) Assert.Contains(s, o);
     }
 
     [Theory, InlineData("pony", false), InlineData("advanced", true)]

@@ -52,7 +52,7 @@ namespace Game.Tests {
     public void nextOpensTheNextLevelsInfo() {
       start(); play(); drive(false);
       Assert.Equal(5, fuel);
-      Assert.Contains(LS + "LevelInfo/Title: \"Level 2\"", run("tap Screens/LevelFinished/Next|screen"));
+      Assert.Contains(LS + "LevelInfo/Title: \"Level 2\"", run("tap Screens/LevelFinished/Won/Next|screen"));
       Assert.Contains("Started | City-2", run($"tap {LS}LevelInfo/Play"));
     }
 
@@ -67,6 +67,19 @@ namespace Game.Tests {
       Assert.Equal("Time Flips NoCrash", stars(run(Won) + drive(true)));
       Assert.Equal("Time Flips NoCrash", stars(run(Won) + drive(false)));
       Assert.Equal(4, world.totalStars.value);
+    }
+
+    [Fact]
+    public void aNewBestTimeIsMarkedAndTheInfoPanelShowsItWithTheGoalsAndStars() {
+      start(); play();
+      string slowed(double brake) => run($"down {P}Gas|wait 1|down {P}Brake|wait {brake}|up {P}Brake|wait 9|screen");
+      Assert.Contains("NewBest", slowed(.5));
+      Assert.DoesNotContain("NewBest", run(Won) + slowed(1.5));
+      Assert.Contains("NewBest", run(Won) + drive(false));
+      var info = run($"tap Screens/Back|tap {LS}LevelSelectPanel/ButtonsParent/1|screen");
+      foreach (var s in new[] { $"BestTime: \"Best time: {world.bestTime(new LevelId(0)):F2}\"", "Goals: \"Goals: Time 60, Flips 1\"", "LevelInfo/CompletedStar", "LevelInfo/TimeStar" })
+        Assert.Contains(s, info);
+      Assert.DoesNotContain("LevelInfo/FlipsStar", info);
     }
 
     [Fact]

@@ -85,7 +85,8 @@ namespace Assets.Code {
           if (goForward) wheel.angularVelocity = -wheelSpeed;
           else if (rotateBackward) wheel.angularVelocity = wheelSpeed;
         }
-        if (goForward && velocity.magnitude < maxSpeed) {
+        // Gas pushes forward up to maxSpeed, and always while the car is still going backwards.
+        if (goForward && (velocity.magnitude < maxSpeed || Vector2.Dot(velocity, right) < 0)) {
           body.AddForce(right * (forceRight + wheelForce * push));
           body.AddRelativeForce(relativeForce);
         }

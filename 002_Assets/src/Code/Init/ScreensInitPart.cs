@@ -190,8 +190,9 @@ namespace Assets.Code.Init {
       var world = selectedWorld.value;
       LevelId id = selectedLevelNumber;
       if (id.value >= world.binding.numberOfLevels || !world.canPlayLevel(id)) return false;
-      // A restart from the play screen (its pause panel) leaves it first, so the level starts afresh.
-      if (sc.active.value == screens.play) sc.backTo(screens.levelSelect);
+      // A start from the play screen (its pause panel) or the finish screen leaves it first, so the level starts
+      // afresh and back from it reaches level select.
+      if (sc.active.value == screens.play || sc.active.value == screens.levelFinished) sc.backTo(screens.levelSelect);
       var label = world.getLevelLabel(selectedLevelNumber);
       world.levelStarted(id);
       analytics.report(new AE_LevelStarted(label));

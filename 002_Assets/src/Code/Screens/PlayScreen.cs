@@ -422,9 +422,9 @@ namespace Assets.Code.Screens {
           var star = colObj.GetComponent<AchievementStar>();
           if (star) {
             ++achievementStars.value;
-            // Only the AchievementStar component is destroyed, so the same object cannot award a
-            // star again.
-            Destroy(star);
+            // Only the AchievementStar component is destroyed, at once, so the same object cannot
+            // award a star again (another part of the car may enter it in the same step).
+            DestroyImmediate(star);
           }
         }
       });

@@ -10,12 +10,13 @@ using com.beltelor.LORVARELLib.Reactive;
 namespace Assets.Code.Screens.Forwarded {
     /// <summary>
     /// Finish screen with counters: coins and seconds count up from zero, and the stars of an
-    /// advanced level show, the ones earned now popping in.
+    /// advanced level show, the ones earned now popping in, with a mark for a new best time.
     /// </summary>
     public abstract class LevelFinishedScreen : LevelFinishedScreenBase {
         [SerializeField] Text coinsText, timeText;
         /// <summary>Completed, time, jump and perfect-run stars, in that order.</summary>
         [SerializeField] GameObject[] stars = new GameObject[0];
+        [SerializeField] GameObject newBest;
         [SerializeField] float starPopDuration = .5f;
 
         readonly RxRef<int> coinsShown = new RxRef<int>(0), secondsShown = new RxRef<int>(0);
@@ -31,7 +32,9 @@ namespace Assets.Code.Screens.Forwarded {
         public override void refresh(LevelId levelId, LevelCompletedData data, Option<AdvancedLevelResult> advancedResult, Option<System.Tpl<GameCoinsModel, GameCoinsView>> gameCoinsTpl) {
             base.refresh(levelId, data, advancedResult, gameCoinsTpl);
             foreach (var star in stars) star.SetActive(false);
+            newBest.SetActive(false);
             foreach (var result in advancedResult) {
+                newBest.SetActive(result.bestTime);
                 var states = new[] { result.completed, result.time, result.jump, result.perfectRun };
                 for (var i = 0; i < stars.Length; i++) {
                     stars[i].SetActive(states[i] != AdvancedLevelResult.StarState.NOT_GOT);

@@ -8,11 +8,14 @@ using com.beltelor.LORVARELLib.Reactive;
 namespace Assets.Code.Screens.Forwarded {
     /// <summary>
     /// Fuel mode's level select: a level button opens that level's info panel, whose play button
-    /// starts it. The refill panel's buttons ask for fuel; it closes once the tank is full.
+    /// starts it; the panel shows the level's best time, its goals and the stars it holds. The
+    /// refill panel's buttons ask for fuel; it closes once the tank is full.
     /// </summary>
     public class LevelSelectScreenAdvanced : LevelSelectScreen, IAdvancedScreenElement {
         [SerializeField] GameObject levelInfoPanel, refillPanel;
-        [SerializeField] Text levelInfoTitle, fuelText;
+        [SerializeField] Text levelInfoTitle, levelInfoBestTime, levelInfoGoals, fuelText;
+        /// <summary>Completed, time, jump and perfect-run stars, in that order.</summary>
+        [SerializeField] GameObject[] levelInfoStars = new GameObject[0];
         [SerializeField] UIClickForwarder play, refillFree, refillBuy, refillWatchAd;
 
         readonly Subject<LevelId> _levelStart = new Subject<LevelId>();
@@ -45,6 +48,17 @@ namespace Assets.Code.Screens.Forwarded {
         public void showLevelInfoPanel(LevelNumber level) {
             infoLevel = level;
             levelInfoTitle.text = "Level " + level.value;
+            LevelId id = level;
+            // Next on a world's last level opens a panel past its levels, with nothing to show.
+            if (id.value < world.binding.numberOfLevels) {
+                var best = world.bestTime(id);
+                levelInfoBestTime.text = best < 0 ? "Best time: -" : "Best time: " + best.ToString("F2");
+                var goals = world.binding.getAchievements(id);
+                levelInfoGoals.text = $"Goals: {goals.achievement1}, {goals.achievement2}";
+                var held = world.getCompletedAchievements(id);
+                var states = new[] { held._1, held._2, held._3, held._4 };
+                for (var i = 0; i < levelInfoStars.Length; i++) levelInfoStars[i].SetActive(states[i]);
+            }
             levelInfoPanel.SetActive(true);
         }
 

@@ -8,13 +8,13 @@ using UnityEngine.UI;
 
 namespace Assets.Code.Screens.PlayUI {
   /// <summary>
-  /// Gas and brake pedals, a pause panel, the play time and the flip counts.
+  /// Gas and brake pedals, a pause panel, the play time, the flip counts, the level's goals and the stars picked up.
   /// </summary>
   public class AdvancedPlayUI : PlayUI, IMB_Update {
     [SerializeField] UIDownUp gas, brake;
     [SerializeField] GameObject pauseButton, pausePanel;
     public GameObject pausePanelRestart, pausePanelHome;
-    [SerializeField] Text timeText, flipsText;
+    [SerializeField] Text timeText, flipsText, goalsText, starsText;
 
     readonly TimeScaleMultiplier pauseTime = TimeScaleMultiplier.a(0);
     PlayScreen playScreen;
@@ -26,6 +26,7 @@ namespace Assets.Code.Screens.PlayUI {
       pauseButton.uiClick().subscribe(_ => handleBack());
       car.backflips.subscribe(_ => showFlips(car));
       car.frontflips.subscribe(_ => showFlips(car));
+      goalsText.text = $"Goals: {achievements.achievement1}, {achievements.achievement2}";
     }
 
     void showFlips(AdvancedCar car) {
@@ -34,6 +35,7 @@ namespace Assets.Code.Screens.PlayUI {
 
     public void Update() {
       if (playScreen && !completed) timeText.text = playScreen.getLevelPlayTime().ToString("F2");
+      if (playScreen) starsText.text = "Stars: " + playScreen.achievementStars.value;
     }
 
     public override PlayScreen.CarInput fixedUpdateControls() {
