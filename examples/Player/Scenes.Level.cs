@@ -20,6 +20,9 @@ namespace Player {
 
     static AudioClip clip(string name) => new AudioClip { name = name };
 
+    // The level's coin: a trigger tagged coin.
+    static GameObject coinAt(Transform parent, float x) => box("Coin", parent, x, 1, .5f, .5f, tag: "coin");
+
     // A box at (x, y) under parent, with a collider and a sprite.
     static GameObject box(string name, Transform parent, float x, float y, float w, float h, Sprite s = null, string tag = "Untagged") {
       var g = new GameObject(name, typeof(BoxCollider2D), typeof(SpriteRenderer)) { tag = tag };
@@ -80,7 +83,7 @@ namespace Player {
       lp.finishSound = sound("finish", root);
       node("Start Position", root).localPosition = new Vector3(0, 1);
       box("Road", root, 100, -1, 240, 2, road);
-      foreach (var x in new[] { 5, 7, 9 }) box("Coin", root, x, 1, .5f, .5f, tag: "coin");
+      foreach (var x in new[] { 5, 7, 9 }) coinAt(root, x);
       box("Star", root, 12, 1, .5f, .5f, tag: "star").AddComponent<AchievementStar>();
       box("Bump", root, 16, .3f, .6f, .6f, bump);
       box("Bump", root, 17, .3f, .6f, .6f, bump);

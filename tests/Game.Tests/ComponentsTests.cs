@@ -23,24 +23,25 @@ namespace Game.Tests {
       Harness.start("fkr");
       SceneManager.LoadScene("Desert-1");
       var hill = Object.FindObjectsOfType<HillGeneratorSinus>().Single();
+      var ground = Object.FindObjectsOfType<HillGenerator>().Single();
+      // The path the editor's pass built, from 0 to size.
+      Assert.Equal(Enumerable.Range(0, 9).Select(i => new Vector2(i * 3, (float)ground.hillFunction(i / 2f) * .5f)), ground.GetComponent<Ferr2DT_PathTerrain>().builtVerts);
       var cam = (Camera.main ?? new GameObject("Cam", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>()).transform;
-      // Rows of 10 coins 10 apart, from 110; the next once the camera is within 100 of the last.
+      // The ground's coins at 19, 21, 23; rows of 10 coins 10 apart, from 110; the next once the camera is within 100 of
+      // the last. All are the level's coin.
       foreach (var (x, rows) in new[] { (0, 1), (100, 1), (101, 2) }) {
         cam.position = new Vector3(x, 0);
         Engine.runFor(.1f);
-        var coins = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Coin(Clone)").Select(t => t.position).OrderBy(p => p.x);
-        Assert.Equal(new[] { 11, 31 }.Take(rows).SelectMany(r => Enumerable.Range(r, 10)).Select(i => i * 10f), coins.Select(p => p.x));
-        Assert.All(coins, p => Assert.Equal(hill.hillFunctionScaled(p.x) + 10, p.y, 3));
+        var coins = Object.FindObjectsOfType<Collider2D>().Where(c => c.name == "Coin(Clone)" && c.isTrigger && c.CompareTag("coin"))
+          .Select(c => c.transform.position).OrderBy(p => p.x).ToArray();
+        Assert.Equal(new[] { 19f, 21, 23 }.Concat(new[] { 11, 31 }.Take(rows).SelectMany(r => Enumerable.Range(r, 10)).Select(i => i * 10f)), coins.Select(p => p.x));
+        Assert.All(coins.Take(3), p => Assert.Equal(ground.hillFunction(p.x / 6) * .5 + 1, p.y, 3));
+        Assert.All(coins.Skip(3), p => Assert.Equal(hill.hillFunctionScaled(p.x) + 10, p.y, 3));
       }
 
       Application.isPlaying = false;
-      var g = new GameObject("Terrain", typeof(Ferr2DT_PathTerrain));
-      var gen = g.AddComponent<HillGenerator>();
-      gen.vars = new[] { new Vector3(1, .3f, 2) };
-      gen.size = 5; gen.scale = new Vector2(2, 3);
-      g.AddComponent<HillGeneratorDisplay>().generator = hill;
+      new GameObject("Display").AddComponent<HillGeneratorDisplay>().generator = hill;
       Engine.frame();
-      Assert.Equal(Enumerable.Range(0, 11).Select(i => new Vector2(i, (float)gen.hillFunction(i / 2f) * 3)), g.GetComponent<Ferr2DT_PathTerrain>().builtVerts);
       Assert.Equal(12, Debug.lines.Count);
       Application.isPlaying = true;
     }
