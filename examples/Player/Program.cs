@@ -93,7 +93,7 @@ namespace Player {
       if (t.eulerAngles.z != 0) Console.WriteLine($"  rotation {t.eulerAngles.z:0}");
       foreach (var bar in g.GetComponents<game_general.Utils.Behaviours.BlockBar>()) Console.WriteLine($"  blocks {string.Join(" ", bar.GetComponentsInChildren<game_general.Utils.Behaviours.BlockBarElement>().Select(e => e.bar.color.a < 1 ? 0 : e.bar.fillAmount))}");
       foreach (var car in g.GetComponents<Assets.Code.BaseCar>()) Console.WriteLine($"  car max speed {car.maxSpeed}, velocity {car.body.velocity}");
-      foreach (var ps in g.GetComponents<ParticleSystem>()) Console.WriteLine($"  particles {(ps.emission.enabled ? "on" : "off")}, rate {ps.emission.rate.constantMax}");
+      foreach (var ps in g.GetComponents<ParticleSystem>()) Console.WriteLine($"  particles {(ps.emission.enabled ? "on" : "off")}, rate {ps.emission.rate.constantMax}{(ps.isPlaying ? ", playing" : "")}");
     }
   }
 }

@@ -44,14 +44,32 @@ namespace Game.Tests {
 
     [Fact]
     public void adsFollowTheConfigsScreens() {
-      Harness.start("fkr");
+      Harness.start("fkr", c => c.Replace("button\": false", "button\": true"));
       const string banner = "console AdsInitPart/Is banner showing?", noAds = "show Screens/NoAds";
       var s = Harness.run(noAds, "tap Screens/Offerwall", "tap Screens/Start/Play", "tap Screens/WorldSelect/City", banner,
-        "tap Screens/NoAds", "show Screens/Offerwall", "console AdsInitPart/Togle banner is showing", banner);
+        "tap Screens/NoAds", "screen", "show Screens/Offerwall", "console AdsInitPart/Togle banner is showing", banner);
       inOrder(s, "no active object", "ui_button_click button_name=Offerwall", "ad: offerwall shown", "ad: banner shown",
-        "? -> True", "store: purchase of no_ads ended unpaid", "no active object", "? -> False");
+        "? -> True", "store: purchase of no_ads ended unpaid", "id=no_ads success=False", "\"Purchase failed.\"",
+        "no active object", "? -> False");
       Store.Billing.SetOwned("no_ads");
       Assert.Contains("no active object", Harness.run(noAds));
+    }
+
+    [Fact]
+    public void eachBannerScreenShowsTheBannerAnewWithNoNoAdsButton() {
+      Harness.start("fkr", c => c.Replace("[\"Play\"", "[\"WorldSelect\", \"Play\""));
+      var s = Harness.run("tap Screens/Start/Play", "tap Screens/WorldSelect/City", "show Screens/NoAds");
+      Assert.Equal((2, true), (s.Split("ad: banner shown").Length - 1, s.EndsWith("no active object at Screens/NoAds\n")));
+    }
+
+    [Fact]
+    public void owningNoAdsHidesTheBannerAndShowsNoMoreAds() {
+      Harness.start("fkr");
+      Harness.run("tap Screens/Start/Play", "tap Screens/WorldSelect/City");
+      Store.Billing.SetOwned("no_ads");
+      Assert.EndsWith("ad: banner hidden\n", Harness.printed);
+      Assert.DoesNotContain("ad: ", Harness.run("tap Screens/CarSelect/Car1", "tap Screens/LevelSelect/LevelSelectPanel/ButtonsParent/1",
+        "down Screens/Play/PlayUI(Clone)/Controls/Go", "wait 8"));
     }
 
     [Fact]

@@ -28,8 +28,9 @@ namespace Game.Tests {
     [Fact]
     public void buyingTheWholeGameEndsUnpaidAndTheItemsStayLocked() {
       Harness.start("pony");
-      var s = Harness.run("tap Screens/Start/Play", "tap Customize(Clone)/Buy");
-      Assert.Contains("store: purchase of whole_game ended unpaid", s);
+      var s = Harness.run("tap Screens/Start/Play", "tap Customize(Clone)/Buy", "screen");
+      foreach (var hit in new[] { "store: purchase of whole_game ended unpaid", "id=whole_game success=False", "\"Purchase failed.\"" })
+        Assert.Contains(hit, s);
       Assert.Equal(allLocked, locks);
     }
 

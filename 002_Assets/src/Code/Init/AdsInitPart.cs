@@ -39,6 +39,7 @@ namespace Assets.Code.Init {
     readonly ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds;
     readonly ITLPIAB iab;
     readonly Future<LORVARELConfig> lorvarelConfigF;
+    public bool noAdsPurchased => lorvarelConfigF.value.fold(false, cfg => cfg.iapData.noAdsPurchased(iab).value);
 
     public AdsInitPart(
       OfferwallButton offerwall, UIClickForwarder noAds, IDelayedInitSubsystem<LORVARELAds> subsystem,
@@ -72,6 +73,10 @@ namespace Assets.Code.Init {
       // Hidden up front so it never shows before purchase and billing state are known.
       noAds.gameObject.SetActive(false);
       lorvarelConfigF.onComplete(lorvarelCfg => {
+        // Owning no-ads takes a showing banner down at once.
+        lorvarelCfg.iapData.noAdsPurchased(iab).subscribe(owned => {
+          foreach (var a in ads.value) if (owned && a.bannerShowing.value.isSome) a.hideBanner();
+        });
         lorvarelCfg.iapData.noAdsPurchased(iab)
          .zip(
             canShowNoAds,

@@ -91,7 +91,9 @@ namespace Assets.Code.Init {
           : new AdsInitPart(offerwall, noAds, adsSubsystem, analytics, unlockScreens, iab, lorvarelConfig, gameConfig)
       );
       noAds.onClick.subscribe(_ => lorvarelConfig.onComplete(cfg => iab.billingSupported.value.flatten().each(b =>
-        b.purchase(new PurchaseOrder(cfg.iapData.noAdsSku))
+        PurchasesInitPart.purchaseItem(
+          screensPart.sc, gameConfig.general.parentalGate, analytics, b, new PurchaseOrder(cfg.iapData.noAdsSku), screens, dialogFactory
+        )
       )));
       var batchUnlockedAll = player.boolean("batch-unlocked-all", false, true).toRxRef();
       batch = run("batch", () =>

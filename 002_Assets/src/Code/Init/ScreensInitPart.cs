@@ -42,7 +42,7 @@ namespace Assets.Code.Init {
 
     readonly ImmutableArray<WorldModel> wModels;
     readonly Ferr2DT_PathTerrain menuTerrain;
-    readonly GameConfigBase config;
+    protected readonly GameConfigBase config;
     readonly ImmutableArray<Screen> requiredScreens;
     readonly bool hideBackForRequiredScreens;
     readonly Subject<ScreenEvent> events = new Subject<ScreenEvent>();
@@ -104,7 +104,7 @@ namespace Assets.Code.Init {
         sc.changeScreen(screens.levelFinished);
       });
       screens.levelFinished.showInterstitial.subscribe(_ => {
-        foreach (var ads in adsPart.ads.value) ads.showInterstitial();
+        foreach (var ads in adsPart.ads.value) if (!adsPart.noAdsPurchased) ads.showInterstitial();
       });
       backButton.onClick.subscribe(_ => sc.back());
       settingsButton.onClick.subscribe(_ => Settings.soundsEnabled.value = !Settings.soundsEnabled.value);
@@ -227,11 +227,11 @@ namespace Assets.Code.Init {
       }
       adsPart.offerwall.gameObject.SetActive(adsPart.offerwall.ready && isScreenNameInList(s, adsPart.showOfferwallScreens));
       foreach (var ads in adsPart.ads.value) {
-        var banner = isScreenNameInList(s, adsPart.showBannerScreens);
-        if (banner && !ads.bannerShowing.value.isSome) ads.showBanner();
+        var banner = isScreenNameInList(s, adsPart.showBannerScreens) && !adsPart.noAdsPurchased;
+        if (banner && (adsPart.alwaysRefreshBanner || !ads.bannerShowing.value.isSome)) ads.showBanner();
         if (!banner && ads.bannerShowing.value.isSome) ads.hideBanner();
-        // The no-ads offer goes with the banner.
-        adsPart.canShowNoAds.value = banner;
+        // The no-ads offer goes with the banner, where the config allows it.
+        adsPart.canShowNoAds.value = banner && config.general.showNoAdsButton;
       }
       analytics.report(new AE_ScreenView(string.IsNullOrEmpty(s.nameSuffix) ? s.name : $"{s.name} {s.nameSuffix}"));
     }

@@ -17,9 +17,6 @@ namespace Assets.Code.Screens {
         foreach (var l in itemLocks) l.SetActive(!open);
         buy.gameObject.SetActive(!open);
       });
-      buy.onClick.subscribe(_ => iab.billingSupported.onComplete(billing =>
-        billing.each(b => b.purchase(wholeGame.toPurchaseOrder))
-      ));
     }
   }
 }

@@ -4,6 +4,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELLib.Concurrent;
+using UnityEngine;
 
 namespace Assets.Code.Screens.Coins {
   /// <summary>
@@ -40,6 +41,11 @@ namespace Assets.Code.Screens.Coins {
           });
         }));
       }
+    }
+
+    // The shine turns while the coins fly.
+    void Update() {
+      if (transfer.gameObject.activeSelf) transfer.spinningShine.Rotate(new Vector3(0, 0, 1), Time.deltaTime * 15f);
     }
   }
 }

@@ -33,6 +33,7 @@ namespace Assets.Code.Screens.Lottery {
         b.opened = false;
         b.box.SetActive(true);
         b.carButton.gameObject.SetActive(false);
+        setEffectsActive(b, false);
         b.boxDoTween.DORestart();
         b.boxShake.DORestart();
       }
@@ -47,10 +48,23 @@ namespace Assets.Code.Screens.Lottery {
       b.opened = true;
       b.boxShake.DOPause();
       b.box.SetActive(false);
+      setEffectsActive(b, true);
       var car = locked[Random.Range(0, locked.Length)];
       car.unlockPermanently();
       b.carButton.setCar(car.prefab);
       b.carButton.gameObject.SetActive(true);
+    }
+
+    // An opened box's flash, bang and glitter play, as the prize box's do, until the boxes close again.
+    static void setEffectsActive(LotteryBoxBinding b, bool value) {
+      foreach (var p in new[] { b.openingFlash, b.openingFlashBang, b.glitter }) {
+        p.gameObject.SetActive(value);
+        if (value) p.Play(); else p.Stop();
+      }
+    }
+
+    void Update() {
+      foreach (var b in boxes) if (b.opened) b.spinningShine.Rotate(new Vector3(0, 0, 1), Time.deltaTime * 15f);
     }
   }
 }
