@@ -50,7 +50,7 @@ namespace Components {
       panel.gameObject.AddComponent<UIKeepAspect>().ratio = 2;
       panel.gameObject.AddComponent<UIScaleOnChage>().target = 320;
       panel.sizeDelta = new Vector2(100, 640);
-      Console.WriteLine($"rect resized to 100x640 (aspect 2, scale 1 at height 320): size {panel.rect.size}, scale {panel.localScale}");
+      Console.WriteLine($"rect resized to 100x640 (aspect 2, scale 1 at width 320): size {panel.rect.size}, scale {panel.localScale}");
 
       var box = new GameObject("Box", typeof(BoxCollider2D));
       box.AddComponent<OnMouseDownForwarder>().onMouseDown.subscribe(_ => Console.WriteLine("mouse down on Box: the subscriber got it"));
