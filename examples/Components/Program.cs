@@ -57,7 +57,7 @@ namespace Components {
       box.SendMessage("OnMouseDown");
 
       Console.WriteLine($"sync op: value {sync((s, e) => s(5))}, error {sync((s, e) => e(new Exception("no answer")))}, " +
-        $"time-out {sync((s, e) => { })}");
+        $"time-out gives {sync((s, e) => { })} (the default; nothing thrown)");
       Console.WriteLine("roundToInt: " + string.Join(" ", new[] { .5f, 1.5f, 2.5f, -2.5f, 2.6f }.Select(f => $"{f} -> {f.roundToInt()}")));
       var random = new System.Random(1);
       Console.WriteLine("nextFloat(2, 5): " + string.Join(" ", Enumerable.Range(0, 5).Select(_ => random.nextFloat(2, 5).ToString("0.000"))));
