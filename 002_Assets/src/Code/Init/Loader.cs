@@ -90,11 +90,7 @@ namespace Assets.Code.Init {
           ? new AdsInitPartFKRs(offerwall, noAds, wModels, adsSubsystem, analytics, unlockScreens, iab, lorvarelConfig, fkrs)
           : new AdsInitPart(offerwall, noAds, adsSubsystem, analytics, unlockScreens, iab, lorvarelConfig, gameConfig)
       );
-      noAds.onClick.subscribe(_ => lorvarelConfig.onComplete(cfg => iab.billingSupported.value.flatten().each(b =>
-        PurchasesInitPart.purchaseItem(
-          screensPart.sc, gameConfig.general.parentalGate, analytics, b, new PurchaseOrder(cfg.iapData.noAdsSku), screens, dialogFactory
-        )
-      )));
+      noAds.onClick.subscribe(_ => lorvarelConfig.onComplete(cfg => screensPart.purchase(new PurchaseOrder(cfg.iapData.noAdsSku))));
       var batchUnlockedAll = player.boolean("batch-unlocked-all", false, true).toRxRef();
       batch = run("batch", () =>
         Parts.batch

@@ -42,7 +42,7 @@ namespace Assets.Code.Init {
 
     readonly ImmutableArray<WorldModel> wModels;
     readonly Ferr2DT_PathTerrain menuTerrain;
-    protected readonly GameConfigBase config;
+    readonly GameConfigBase config;
     readonly ImmutableArray<Screen> requiredScreens;
     readonly bool hideBackForRequiredScreens;
     readonly Subject<ScreenEvent> events = new Subject<ScreenEvent>();
@@ -113,11 +113,18 @@ namespace Assets.Code.Init {
       });
       screens.worldUnlock.buy.onClick.subscribe(_ => {
         var world = selectedWorld.value;
-        foreach (var billing in iab.billingSupported.value.flatMap(a => a))
-          PurchasesInitPart.purchaseItem(
-            sc, config.general.parentalGate, analytics, billing, world.binding.iapData.toPurchaseOrder, screens, dialogFactory
-          ).onComplete(paid => { if (paid) worldClicked(world); });
+        purchase(world.binding.iapData.toPurchaseOrder, () => worldClicked(world));
       });
+    }
+
+    /// <summary>
+    /// Buys the order through the store, with the config's parental gate, the failure dialog and the
+    /// purchase event; onPaid runs once it is paid.
+    /// </summary>
+    public void purchase(PurchaseOrder order, System.Action onPaid = null) {
+      foreach (var billing in iab.billingSupported.value.flatMap(a => a))
+        PurchasesInitPart.purchaseItem(sc, config.general.parentalGate, analytics, billing, order, screens, dialogFactory)
+          .onComplete(paid => { if (paid) onPaid?.Invoke(); });
     }
 
     void worldClicked(WorldModel world) {

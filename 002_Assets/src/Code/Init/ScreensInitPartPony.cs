@@ -60,12 +60,7 @@ namespace Assets.Code.Init {
       // The play button on the customization screen moves on to world select.
       ponyScreen.init(unlockedAll, adsPart.ads, iab);
       ponyScreen.play.onClick.subscribe(_ => sc.changeScreen(screens.worldSelect));
-      ponyScreen.buy.onClick.subscribe(_ => {
-        foreach (var billing in iab.billingSupported.value.flatMap(a => a))
-          PurchasesInitPart.purchaseItem(
-            sc, config.general.parentalGate, analytics, billing, ponyScreen.wholeGame.toPurchaseOrder, screens, dialogFactory
-          );
-      });
+      ponyScreen.buy.onClick.subscribe(_ => purchase(ponyScreen.wholeGame.toPurchaseOrder));
     }
 
     /// <summary>
