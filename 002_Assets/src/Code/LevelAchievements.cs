@@ -7,7 +7,10 @@ namespace Assets.Code {
     public Achievement achievement1 = new Achievement { type = Achievement.Type.Time, goal = 60 };
     public Achievement achievement2 = new Achievement { type = Achievement.Type.Flips, goal = 1 };
 
-    public override string ToString() => $"[{achievement1}, {achievement2}]";
+    /// <summary>The two goals as the play UI and the level info panel show them.</summary>
+    public string goals => $"{achievement1}, {achievement2}";
+
+    public override string ToString() => $"[{goals}]";
   }
 
   [Serializable]

@@ -53,8 +53,7 @@ namespace Assets.Code.Screens.Forwarded {
             if (id.value < world.binding.numberOfLevels) {
                 var best = world.bestTime(id);
                 levelInfoBestTime.text = best < 0 ? "Best time: -" : "Best time: " + best.ToString("F2");
-                var goals = world.binding.getAchievements(id);
-                levelInfoGoals.text = $"Goals: {goals.achievement1}, {goals.achievement2}";
+                levelInfoGoals.text = "Goals: " + world.binding.getAchievements(id).goals;
                 var held = world.getCompletedAchievements(id);
                 var states = new[] { held._1, held._2, held._3, held._4 };
                 for (var i = 0; i < levelInfoStars.Length; i++) levelInfoStars[i].SetActive(states[i]);

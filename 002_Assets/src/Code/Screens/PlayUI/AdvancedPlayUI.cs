@@ -26,7 +26,7 @@ namespace Assets.Code.Screens.PlayUI {
       pauseButton.uiClick().subscribe(_ => handleBack());
       car.backflips.subscribe(_ => showFlips(car));
       car.frontflips.subscribe(_ => showFlips(car));
-      goalsText.text = $"Goals: {achievements.achievement1}, {achievements.achievement2}";
+      goalsText.text = "Goals: " + achievements.goals;
     }
 
     void showFlips(AdvancedCar car) {
