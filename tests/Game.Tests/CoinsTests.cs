@@ -75,11 +75,12 @@ namespace Game.Tests {
     public void boxUnlocksACarForGoodOrAsksToBuyCoins(int c) {
       var file = Path.GetTempFileName();
       File.Delete(file);
-      var s = start(c, cars + ";" + buy + ";screen;Dialogs/Dialog(Clone)/Yes;BuyCoins/Binding/Pack1000/Button;Lottery/Box1/Box;Lottery/Box1/CarButton", file);
+      var s = start(c, cars + ";" + buy + ";screen;Dialogs/Dialog(Clone)/Yes;BuyCoins/Binding/Pack1000/Button;screen;Lottery/Box1/Box;Lottery/Box1/CarButton", file);
       start(-1, "wait 0", file);
       File.Delete(file);
       Assert.Equal((499, c > 500, c > 500), (coins, car3.isUnlocked.value, s.Contains("view name=Lottery")));
-      Assert.Equal(c < 500, s.Contains("Buy more?") && s.Contains("name=BuyCoins") && s.Contains("coins_1000 ended unpaid"));
+      Assert.Equal(c < 500, s.Contains("Buy more?") && s.Contains("name=BuyCoins") && s.Contains("coins_1000 ended unpaid")
+        && s.Contains("iap_purchase id=coins_1000 success=False") && s.Contains("\"Purchase failed.\""));
     }
 
     [Theory]

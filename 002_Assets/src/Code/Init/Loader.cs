@@ -113,7 +113,7 @@ namespace Assets.Code.Init {
             gameCoinsView.init(gameCoins.rx, inBuy.map(a => !a && billing.isSome))
               .onBuyCoinsClicked.subscribe(_ => part.sc.changeScreen(buyCoinsScreen))
           ));
-          buyCoinsScreen.init(iab, gameCoins, gameCoinsView);
+          buyCoinsScreen.init(part.purchase, gameCoins, gameCoinsView);
           foreach (var s in screens.GetComponentsInChildren<IHasBuyWithCoinsButton>(true)) s.init(gameCoins);
         }
         else if (gameData is DataForGameTypeAdvanced advancedData)

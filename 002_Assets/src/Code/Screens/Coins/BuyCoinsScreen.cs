@@ -26,19 +26,16 @@ namespace Assets.Code.Screens.Coins {
       binding.closeButton.onClick.subscribe(_ => eventStream.push(ScreenEventBackClicked.instance));
     }
 
-    public void init(ITLPIAB iab, GameCoinsModel gameCoins, GameCoinsView view) {
+    public void init(Action<PurchaseOrder, Action> purchase, GameCoinsModel gameCoins, GameCoinsView view) {
       for (var i = 0; i < packs.Length; i++) {
         var pack = packs[i];
         binding.buyCoinsButtons[i].amount.text = pack.coins.ToString();
-        binding.buyCoinsButtons[i].button.onClick.subscribe(_ => iab.billingSupported.onComplete(billing => {
-          foreach (var b in billing) b.purchase(pack.item.toPurchaseOrder).onComplete(paid => {
-            if (!paid) return;
-            gameCoins.coins += pack.coins;
-            transfer.gameObject.SetActive(true);
-            transfer.amount.text = "+" + pack.coins;
-            new CoinTransferAnimation(transfer.transform, transfer.coinPrefab, () => view.iconPosition).spawnNewCoins(15, 2f);
-            ASync.WithDelay(2f, () => transfer.gameObject.SetActive(false));
-          });
+        binding.buyCoinsButtons[i].button.onClick.subscribe(_ => purchase(pack.item.toPurchaseOrder, () => {
+          gameCoins.coins += pack.coins;
+          transfer.gameObject.SetActive(true);
+          transfer.amount.text = "+" + pack.coins;
+          new CoinTransferAnimation(transfer.transform, transfer.coinPrefab, () => view.iconPosition).spawnNewCoins(15, 2f);
+          ASync.WithDelay(2f, () => transfer.gameObject.SetActive(false));
         }));
       }
     }

@@ -49,8 +49,11 @@ namespace Assets.Code.Screens.Forwarded {
             infoLevel = level;
             levelInfoTitle.text = "Level " + level.value;
             LevelId id = level;
-            // Next on a world's last level opens a panel past its levels, with nothing to show.
-            if (id.value < world.binding.numberOfLevels) {
+            // Next on a world's last level opens a panel past its levels: no best time, goals or stars.
+            var known = id.value < world.binding.numberOfLevels;
+            levelInfoBestTime.gameObject.SetActive(known);
+            levelInfoGoals.gameObject.SetActive(known);
+            if (known) {
                 var best = world.bestTime(id);
                 levelInfoBestTime.text = best < 0 ? "Best time: -" : "Best time: " + best.ToString("F2");
                 levelInfoGoals.text = "Goals: " + world.binding.getAchievements(id).goals;
@@ -58,6 +61,7 @@ namespace Assets.Code.Screens.Forwarded {
                 var states = new[] { held._1, held._2, held._3, held._4 };
                 for (var i = 0; i < levelInfoStars.Length; i++) levelInfoStars[i].SetActive(states[i]);
             }
+            else foreach (var star in levelInfoStars) star.SetActive(false);
             levelInfoPanel.SetActive(true);
         }
 
