@@ -60,9 +60,21 @@ namespace Game.Tests {
     public void winGivesACarOrCoinsToDoubleOrBank(uint finished, int times, string act) {
       start(0, cars + ";CarSelect/Car1;LevelSelect/LevelSelectPanel/ButtonsParent/1");
       if (times > 0) car3.unlockPermanently();
-      new LevelCompletedData(false, 0, 0, 0, 0, 0, default, 0).finishedTimes.value = finished - 1;
-      Harness.run("down Screens/Play/PlayUI(Clone)/Controls/Go", "wait 8");
-      Assert.False(on("LevelFinished/Won/Restart"));
+      void win(int s) {
+        new LevelCompletedData(false, 0, 0, 0, 0, 0, default, 0).finishedTimes.value = finished - 1;
+        Harness.run("down Screens/Play/PlayUI(Clone)/Controls/Go", "wait " + s);
+      }
+      // A car is first won and left by Back before the box opens; on the next win the reused screen's car button
+      // keeps its size.
+      var button = screens.levelFinished.GetComponentInChildren<WinningsBox>(true).carButton.transform;
+      var scale = button.localScale;
+      if (times == 0) {
+        win(6);
+        scale = button.localScale;
+        run("Back;LevelSelect/LevelSelectPanel/ButtonsParent/1");
+      }
+      win(8);
+      Assert.Equal((scale, false), (button.localScale, on("LevelFinished/Won/Restart")));
       run("wait 5");
       var won = times > 0 ? shown("LevelFinished/WinningsBox/CoinAmountText") : 0;
       run($"LevelFinished/WinningsBox/{act};wait 5;LevelFinished/WinningsBox/BoxOpenCoins;wait 4");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Assets;
 using Assets.Code.Utils;
 using Assets.Vendor.TLPLib.Components.Forwarders;
@@ -44,6 +45,10 @@ namespace Game.Tests {
       Engine.frame();
       Assert.Equal(12, Debug.lines.Count);
       Application.isPlaying = true;
+
+      // The default coin settings place no coins, and Start returns.
+      var idle = new GameObject("Idle").AddComponent<HillGenerator>();
+      Assert.True(Task.Run(idle.Start).Wait(1000));
     }
 
     [Fact]

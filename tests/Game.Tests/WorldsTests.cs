@@ -44,7 +44,7 @@ namespace Game.Tests {
       Assert.Equal(speed - 2, body.velocity.x, 3);
       Assert.InRange(shell.transform.position.x - get<Transform>("TankCar(Clone)/Body/Muzzle").position.x, 0, 1);
       Harness.run("wait 1.1");
-      Assert.Equal((false, 1, 5), ((bool) shell, all<ParticleSystem>().Count(p => p.name == "Smoke(Clone)"), (int) (fill("Fire") * 10)));
+      Assert.Equal((false, 1, 5), ((bool) shell.gameObject, all<ParticleSystem>().Count(p => p.name == "Smoke(Clone)"), (int) (fill("Fire") * 10)));
       Harness.run("wait 1", tap("Fire"));
       Assert.Single(all<Projectile>());
     }

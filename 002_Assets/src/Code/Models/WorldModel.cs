@@ -194,7 +194,7 @@ namespace Assets.Code.Models {
           levelAchievements.value = bvData.Data;
 
           ret = new AdvancedLevelResult(
-                  AdvancedLevelResult.StarState.GOT_NOW,
+                  AdvancedLevelResult.calcStarState(!newGame, true),
                         AdvancedLevelResult.calcStarState(timeAchievementEarlier, timeAchievement),
                         AdvancedLevelResult.calcStarState(jumpAchievementEarlier, jumpAchievement),
                         AdvancedLevelResult.calcStarState(perfectRunEarlier, perfectRun),

@@ -255,6 +255,7 @@ namespace Assets.Code.Screens {
     Vector3 carLastPos;
 
     internal void Update() {
+      if (!car) return;
       if (TestingShortcuts.enabled) {
         if (Input.GetKeyDown(KeyCode.A)) toggledGoButton = !toggledGoButton;
         if (Input.GetKeyDown(KeyCode.F)) finish();
@@ -348,8 +349,8 @@ namespace Assets.Code.Screens {
 
       finishDelaySeconds = level.useFinishDelay ? level.finishDelaySeconds : .5f;
       var start = GameObject.Find("Level/Start Position");
-      // On failure this returns before initialized is set, so FixedUpdate stays inert. Update,
-      // however, still reads car.
+      // On failure this returns before initialized is set and before car is made, so FixedUpdate
+      // and Update stay inert.
       if (levelGO == null || start == null) {
         Log.error($"Can't initialize level. [scene name={SceneManager.GetActiveScene().name}]" +
                   $"[levelGO={levelGO}][startPos={start}]");

@@ -36,11 +36,11 @@ namespace Assets.Code.Utils {
     }
 
     /// <summary>
-    /// Coins are placed only in play mode. A coinInterval and coinSpacing that are both zero, or a
-    /// coinCount of zero with coinInterval zero, make this loop forever.
+    /// Coins are placed only in play mode, and none where the coin settings would not move tmpX on
+    /// (coinInterval plus coinCount times coinSpacing not above zero, as with their defaults).
     /// </summary>
     public void Start() {
-      if (Application.isPlaying == false) return;
+      if (Application.isPlaying == false || coinInterval + coinCount * coinSpacing <= 0) return;
       {
         float tmpX = 0.0f;
         while (tmpX < size * scale.x) {

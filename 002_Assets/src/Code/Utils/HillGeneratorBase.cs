@@ -12,9 +12,8 @@ namespace Assets.Code.Utils {
     public virtual void generateSegment(List<Vector2> points, double startX, double endX, double spacing) {
       points.Clear();
       var len = endX - startX;
-      // If len is smaller than spacing, steps becomes 0 and len/steps divides by zero, which gives
-      // infinite or NaN x values.
-      var steps = (int) (len / spacing);
+      // A len smaller than spacing still takes one step, so len/steps never divides by zero.
+      var steps = Mathf.Max(1, (int) (len / spacing));
       if (steps > MAX_STEPS) {
         Log.info("generateSegment: too many steps " + steps);
         steps = MAX_STEPS;

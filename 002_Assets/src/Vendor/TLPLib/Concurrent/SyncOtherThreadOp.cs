@@ -21,6 +21,8 @@ namespace Assets.Vendor.TLPLib.Concurrent {
         }
 
         public A execute() {
+            completedException = null;
+            result = default(A);
             executor.execute(
                 success: a => {
                     result = a;
