@@ -13,7 +13,7 @@ namespace Game.Tests {
 
     // The config file the game ships.
     public static readonly string shippedConfig = File.ReadAllText(Path.Combine(
-      AppContext.BaseDirectory, "../../../../../002_Assets/Resources/configs.json"
+      AppContext.BaseDirectory, "../../../../../Assets/Resources/configs.json"
     ));
 
     // prefs runs on the fresh, empty prefs before the start; config, when given, turns the shipped config into the one
