@@ -131,11 +131,11 @@ namespace Assets.Code {
             var quantity = rawResource.Quantity;
             var quantityStr = quantity.ToString(); 
             
-            var nowTimePlusHous = DateTime.Now;
+            var unlockEnd = DateTime.Now;
             // Quantities starting with 100 mean hours from now: 10048 gives 48 hours.
             if (quantityStr.StartsWith("100")) {
               var hours = Int32.Parse(quantityStr.Substring(3)); // drop the 100
-              nowTimePlusHous = nowTimePlusHous.AddHours(hours);
+              unlockEnd = unlockEnd.AddHours(hours);
             }
             else if (quantity >= 1000000000) {
               // batch dates are in yyyymmddHH format
@@ -150,7 +150,7 @@ namespace Assets.Code {
 
               var year = quantity;
 
-              nowTimePlusHous = new DateTime(year, month, day, hour, 0, 0);
+              unlockEnd = new DateTime(year, month, day, hour, 0, 0);
             }
             else if (quantity == 777) {
               // permanent unlocking of world
@@ -164,8 +164,8 @@ namespace Assets.Code {
             // Quantity is never -1 here, so every known world gets a timed unlock, the
             // wrong-format branch included.
             if (quantity != -1) {
-              if (Log.isDebug) Log.rdebug($"[Batch] unlocked world {w.binding.name} for {nowTimePlusHous}");
-              w.unlockTimed(nowTimePlusHous);
+              if (Log.isDebug) Log.rdebug($"[Batch] unlocked world {w.binding.name} for {unlockEnd}");
+              w.unlockTimed(unlockEnd);
             }
           }
         }

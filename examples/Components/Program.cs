@@ -1,4 +1,4 @@
-// The components example: plays the engine's part for the first-commit components that no game code uses or places
+// The components example: plays the engine's part for the components that no game code uses or places
 // (the windy sprite, the UI outline and sizers, the mouse-down forwarder, the library's sync op and number extensions)
 // and prints what each computed.
 using System;

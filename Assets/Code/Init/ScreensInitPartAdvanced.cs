@@ -64,7 +64,7 @@ namespace Assets.Code.Init {
       analytics,
       iab, batchOpt,
       lorvarelConfig,
-      gameConfig.mapVal(c => (GameConfigBase)c),
+      gameConfig,
       dialogFactory
     ) {
       this.gameData = gameData;

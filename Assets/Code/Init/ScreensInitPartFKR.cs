@@ -50,7 +50,7 @@ namespace Assets.Code.Init {
       ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens,
       LORVARELAnalytics analytics, ITLPIAB iab,
       Option<BatchOps> batchOpt,
-      IDelayedInitSubsystem<LORVARELConfig> lorvarelConfigOpt,
+      IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig,
       FKRsGameConfig gameConfig,
       DialogFactory dialogFactory,
       GameCoinsModel gameCoins, GameCoinsView gameCoinsView,
@@ -59,7 +59,7 @@ namespace Assets.Code.Init {
     ) : base(
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld,
       isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens, analytics, iab,
-      batchOpt, lorvarelConfigOpt, gameConfig, dialogFactory,
+      batchOpt, lorvarelConfig, gameConfig, dialogFactory,
       new Screen[] { lotteryScreen, buyCoinsScreen, buyBoxScreen }, hideBackForRequiredScreens: true
     ) {
       this.gameData = gameData;

@@ -44,11 +44,11 @@ namespace Assets.Code.Init {
       LORVARELAnalytics analytics, ITLPIAB iab,
       Option<BatchOps> batchOpt,
       IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig,
-      PonyGameConfig gameConfigOpt, DialogFactory dialogFactory
+      PonyGameConfig gameConfig, DialogFactory dialogFactory
     ) : base(
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode,
       adsPart, menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt,
-      lorvarelConfig, gameConfigOpt.mapVal(cfg => (GameConfigBase)cfg),
+      lorvarelConfig, gameConfig,
       dialogFactory, ponyScreen.Yield<Screen>(), hideBackForRequiredScreens: true
     ) {
       this.ponyScreen = ponyScreen;

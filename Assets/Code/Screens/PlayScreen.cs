@@ -383,8 +383,7 @@ namespace Assets.Code.Screens {
       });
 
       F.opt(playUI as AdvancedPlayUI).each(aUI => {
-        var _car = (AdvancedCar) car;
-        aUI.init(this, _car, world.getAchievements(levelId));
+        aUI.init(this, (AdvancedCar) car, world.getAchievements(levelId));
 
         aUI.pausePanelRestart.uiClick().subscribe(_ => eventStream.push(ScreenEventRestartClicked.instance));
         aUI.pausePanelHome.uiClick().subscribe(_ => eventStream.push(ScreenEventHomeClicked.instance));
@@ -636,8 +635,7 @@ namespace Assets.Code.Screens {
         }
 
         if (play) {
-          var s = activeSounds;
-          activeSounds = s + 1;
+          activeSounds++;
           var source = sound.play();
           // Soft hits are scaled linearly by loudness. A relative speed of 4 plays at half volume,
           // and anything from 8 upward keeps the source's own volume.

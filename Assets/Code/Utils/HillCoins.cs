@@ -28,7 +28,7 @@ namespace Assets.Code.Utils {
       // Until the first batch, lastGenerated stays at 0, so the first batch starts as soon as the
       // camera x is above -100.
       if (camX > lastGenerated - frameSize) {
-        var tmpX = (float)lastGenerated;
+        var tmpX = lastGenerated;
         tmpX += interval;
         for (int i = 0; i < count; i++) {
           tmpX += spacing;

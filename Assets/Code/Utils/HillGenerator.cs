@@ -41,16 +41,14 @@ namespace Assets.Code.Utils {
     /// </summary>
     public void Start() {
       if (Application.isPlaying == false || coinInterval + coinCount * coinSpacing <= 0) return;
-      {
-        float tmpX = 0.0f;
-        while (tmpX < size * scale.x) {
-          tmpX += coinInterval;
-          for (int i = 0; i < coinCount; i++) {
-            // Dividing by scale.x puts the world x back into the unscaled space that hillFunction
-            // uses.
-            putCoin(new Vector2(tmpX, (float)hillFunction(tmpX / scale.x) * scale.y + coinOffset));
-            tmpX += coinSpacing;
-          }
+      float tmpX = 0.0f;
+      while (tmpX < size * scale.x) {
+        tmpX += coinInterval;
+        for (int i = 0; i < coinCount; i++) {
+          // Dividing by scale.x puts the world x back into the unscaled space that hillFunction
+          // uses.
+          putCoin(new Vector2(tmpX, (float)hillFunction(tmpX / scale.x) * scale.y + coinOffset));
+          tmpX += coinSpacing;
         }
       }
     }
