@@ -78,8 +78,8 @@ namespace Assets.Code {
       if (!wheelPositionsLocked) {
         var right = (Vector2) body.transform.right;
         var velocity = body.velocity;
-        var push = 0;
-        foreach (var part in wheelParts) if (part.contacts > 0) push++;
+        var groundedWheels = 0;
+        foreach (var part in wheelParts) if (part.contacts > 0) groundedWheels++;
         // The motors spin clockwise to drive right; the push comes from the wheels on the ground.
         foreach (var wheel in wheels) {
           if (goForward) wheel.angularVelocity = -wheelSpeed;
@@ -87,12 +87,12 @@ namespace Assets.Code {
         }
         // Gas pushes forward up to maxSpeed, and always while the car is still going backwards.
         if (goForward && (velocity.magnitude < maxSpeed || Vector2.Dot(velocity, right) < 0)) {
-          body.AddForce(right * (forceRight + wheelForce * push));
+          body.AddForce(right * (forceRight + wheelForce * groundedWheels));
           body.AddRelativeForce(relativeForce);
         }
         // Back brakes while moving forward, then reverses up to maxSpeed.
         else if (rotateBackward && (velocity.magnitude < maxSpeed || Vector2.Dot(velocity, right) > 0)) {
-          body.AddForce(-right * (wheelForce * push));
+          body.AddForce(-right * (wheelForce * groundedWheels));
         }
         body.AddTorque(rotate * rotationForce);
       }

@@ -152,7 +152,7 @@ namespace Assets.Code.Init {
         var root = Config.parseJson(asset.text);
         GameConfigBase cfg =
           gameData is DataForGameTypeFKR ? new FKRsGameConfig(root)
-          : gameData is DataForGameTypeAdvanced ? (GameConfigBase) new AdvancedGameConfig(root)
+          : gameData is DataForGameTypeAdvanced ? new AdvancedGameConfig(root)
           : new PonyGameConfig(root);
         return F.t(cfg, Future.successful(new LORVARELConfig(root)));
       }
@@ -160,7 +160,7 @@ namespace Assets.Code.Init {
         Log.error($"Game config not read, using the defaults: {e.Message}");
         GameConfigBase cfg =
           gameData is DataForGameTypeFKR ? DefaultGameConfigs.fkrs
-          : gameData is DataForGameTypeAdvanced ? (GameConfigBase) DefaultGameConfigs.advanced
+          : gameData is DataForGameTypeAdvanced ? DefaultGameConfigs.advanced
           : DefaultGameConfigs.pony;
         return F.t(cfg, new Promise<LORVARELConfig>().future);
       }
